@@ -1,0 +1,14 @@
+namespace EasyMobile
+{
+    /// <summary>
+    /// A default instance has every string null and isHidden false.
+    /// </summary>
+    public struct GiphyUploadParams
+    {
+        public string localImagePath;
+        public string sourceImageUrl;
+        public string tags;
+        public string sourcePostUrl;
+        public bool isHidden;
+    }
+}

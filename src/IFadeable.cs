@@ -1,0 +1,5 @@
+public interface IFadeable
+{
+	void FadeIn();
+	void FadeOut();
+}

@@ -1,0 +1,5 @@
+public interface IFocusable
+{
+	void FadeInBlackFill();
+	void FadeOutBlackFill();
+}

@@ -1,0 +1,4 @@
+public interface IItemButtonListener
+{
+	void OnItemButtonClicked(ItemButton itemButton, bool activated);
+}

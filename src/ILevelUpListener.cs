@@ -1,0 +1,4 @@
+public interface ILevelUpListener
+{
+	void OnLevelUp();
+}

@@ -1,0 +1,4 @@
+public interface ILightningEffectListener
+{
+	void OnLightningStrike();
+}

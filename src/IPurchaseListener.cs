@@ -1,0 +1,5 @@
+public interface IPurchaseListener
+{
+	void OnPurchaseSuccessful();
+	void OnPurchaseFailed(PurchaseMessage msg);
+}

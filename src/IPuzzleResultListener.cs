@@ -1,0 +1,4 @@
+public interface IPuzzleResultListener
+{
+	void SetPuzzleResult(int starsCollected);
+}

@@ -1,0 +1,4 @@
+public interface IRewardListener
+{
+	void OnRewardsComplete();
+}

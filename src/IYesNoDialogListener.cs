@@ -1,0 +1,5 @@
+public interface IYesNoDialogListener
+{
+	void PositiveAction();
+	void NegativeAction();
+}

@@ -1,0 +1,22 @@
+public enum OfferType
+{
+	/// <summary>
+	/// NONE is last, so default(OfferType) is UNLOCK_NOVICE, not NONE.
+	/// </summary>
+	UNLOCK_NOVICE,
+	UNLOCK_EXPERT,
+	UNLOCK_MASTER,
+	UNLOCK_LEGEND,
+	UNLOCK_DIVINITY,
+	COINS,
+	FREEZE,
+	TELEPORT,
+	LIGHTNING, 
+	FORTUNA,
+	SUPER_FORTUNA,
+	HINT,
+	DOUBLE_XP,
+	FIFTY_PERCENT_XP_BOOST,
+	DOUBLE_XP_BOOST,
+	NONE
+}
