@@ -739,7 +739,7 @@ public class LevelGeneratorUtil
         for (int i = 0; i < m_cols * m_rows; ++i)
         {
             // Blocked and empty cells become 1, every other state 0.
-            if (m_tokens[i].GetTokenState() == TokenState.BLOCK || m_tokens[i].GetTokenState() == TokenState.NONE)
+            if (m_tokens[i].GetTokenState() == TokenState.BLOCK || m_tokens[i].GetTokenState() == TokenState.TRANSPARENT)
             {
                 playfield[i] = 1;
                 continue;

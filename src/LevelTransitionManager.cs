@@ -33,11 +33,11 @@ public class LevelTransitionManager : MonoBehaviour
         // next run.
         m_whiteTextAlpha = CompleteWhiteText.color.a;
 
-        if (transitionType == TransitionType.NEXT_LEVEL ||
+        if (transitionType == TransitionType.LEVEL_COMPLETE ||
             transitionType == TransitionType.TUTORIAL_BASICS_COMPLETE ||
             transitionType == TransitionType.TUTORIAL_CATEGORY_COMPLETE)
         {
-            if (transitionType == TransitionType.NEXT_LEVEL)
+            if (transitionType == TransitionType.LEVEL_COMPLETE)
             {
                 // Only next-level transitions darken the screen; tutorial completions play over
                 // the current view.

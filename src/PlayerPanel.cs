@@ -6,6 +6,7 @@ public class PlayerPanel : MonoBehaviour
 {
     public TouchComponent shopButton;
     public TouchComponent wheelOfFortuneButton;
+    public TouchComponent privacyButton;
     public TextMeshProUGUI privacyButtonText;
     public TextMeshProUGUI wheelOfFortuneButtonText;
     public TextMeshProUGUI shopButtonText;
@@ -28,6 +29,7 @@ public class PlayerPanel : MonoBehaviour
         // controller.
         shopButton.SetOnClick(m_playerPanelController.OnShopButtonTouched);
         wheelOfFortuneButton.SetOnClick(m_playerPanelController.OnWheelOfFortuneClicked);
+        privacyButton.SetOnClick(m_playerPanelController.OnPrivacyTouched);
 
         musicButton.ActivatingAction = delegate { AudioManager.instance.SetMuteBackgroundMusic(false); };
         musicButton.DeactivatingAction = delegate { AudioManager.instance.SetMuteBackgroundMusic(true); };
@@ -83,6 +85,7 @@ public class PlayerPanel : MonoBehaviour
         soundButton.Enable();
         shopButton.Enable();
         wheelOfFortuneButton.Enable();
+        privacyButton.Enable();
         for (int i = 0; i < m_portalCount; i++)
         {
             Portals[i].Enable();
@@ -95,6 +98,7 @@ public class PlayerPanel : MonoBehaviour
         soundButton.Disable(true);
         shopButton.Disable(true);
         wheelOfFortuneButton.Disable(true);
+        privacyButton.Disable(true);
         for (int i = 0; i < m_portalCount; i++)
         {
             Portals[i].Disable();

@@ -201,7 +201,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	/// controller is blocked.
 	/// </summary>
 	public void OnTokenTouched(int index) {
-		if ((m_tokens [index].state == TokenState.FIRST) || (m_tokens [index].state == TokenState.UNSOLVED)) {
+		if ((m_tokens [index].state == TokenState.SOLVED) || (m_tokens [index].state == TokenState.UNSOLVED)) {
 			m_tokens [index].ShowTouch ();
 		}
 

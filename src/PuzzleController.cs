@@ -522,7 +522,7 @@ public class PuzzleController
 
 	public void ComputeTutorialStep()
 	{
-		m_puzzleModel.NavigateTutorial();
+		m_puzzleModel.NavigateTutorial(false);
 		// Advances the tutorial first, then builds the level for the new step.
 		m_puzzleModel.ComputeTutorial(m_puzzleView.tokenParentTransform);
 	}

@@ -1182,7 +1182,7 @@ public class PuzzleModel : ISolveUtilListener
     {
         bool finishCategory = false;
         Debug.Log("KB: tutorialevent: " + tutorialEvent);
-        if (tutorialEvent == TutorialEvent.TURN_FINISHED)
+        if (tutorialEvent == TutorialEvent.DEFAULT_ITEM_TURN_COMPLETED)
         {
             // Teleport finishes on TELEPORT_SELECT_TARGET, which comes before the TELEPORT_TURN
             // step in the list.

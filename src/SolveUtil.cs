@@ -239,10 +239,10 @@ public class SolveUtil
         //Index above
         if (tokenIndex - cols >= 0)
         {
-            // Only UNSOLVED or ERROR neighbours get a 1, so the matrix depends on the current
+            // Only UNSOLVED or SOLVED neighbours get a 1, so the matrix depends on the current
             // state and not just the grid shape. Any other TokenState is treated as unaffected by
             // a press.
-            if (currentPuzzleState[tokenIndex - cols] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex - cols] == TokenState.ERROR)
+            if (currentPuzzleState[tokenIndex - cols] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex - cols] == TokenState.SOLVED)
             {
                 currentColumn[tokenIndex - cols] = 1;
             }
@@ -251,7 +251,7 @@ public class SolveUtil
         //Right neighbour
         if (tokenIndex + 1 < rows * cols && tokenIndex % cols != cols - 1)
         {
-            if (currentPuzzleState[tokenIndex + 1] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex + 1] == TokenState.ERROR)
+            if (currentPuzzleState[tokenIndex + 1] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex + 1] == TokenState.SOLVED)
             {
                 currentColumn[tokenIndex + 1] = 1;
             }
@@ -260,7 +260,7 @@ public class SolveUtil
         //Index below
         if (tokenIndex + cols < rows * cols)
         {
-            if (currentPuzzleState[tokenIndex + cols] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex + cols] == TokenState.ERROR)
+            if (currentPuzzleState[tokenIndex + cols] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex + cols] == TokenState.SOLVED)
             {
                 currentColumn[tokenIndex + cols] = 1;
             }
@@ -269,7 +269,7 @@ public class SolveUtil
         //Left neighbour
         if (tokenIndex - 1 >= 0 && tokenIndex % cols != 0)
         {
-            if (currentPuzzleState[tokenIndex - 1] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex - 1] == TokenState.ERROR)
+            if (currentPuzzleState[tokenIndex - 1] == TokenState.UNSOLVED || currentPuzzleState[tokenIndex - 1] == TokenState.SOLVED)
             {
                 currentColumn[tokenIndex - 1] = 1;
             }

@@ -2,13 +2,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 
-public enum StarLimitType
-{
-	THREE,
-	TWO,
-	ONE
-}
-
 /// <summary>
 /// Shows a level's turn budget as a shrinking fill bar with three-, two- and one-star markers, plus
 /// a countdown of turns left until the next marker is passed.

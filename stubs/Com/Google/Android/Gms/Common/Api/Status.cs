@@ -1,0 +1,8 @@
+// Stand-in for the Google Play services binding's Status: only declared so that src/Com
+// compiles; nothing uses it at run time.
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public class Status
+    {
+    }
+}
