@@ -33,6 +33,7 @@ public static class Program
     private static TextWriter s_out;
     private static bool s_fast;
     private static readonly Stopwatch s_clock = Stopwatch.StartNew();
+    private static readonly Dictionary<string, int> s_heard = new Dictionary<string, int>();
 
     public static int Main(string[] args)
     {
@@ -137,18 +138,18 @@ public static class Program
             s_out.WriteLine("no consent dialog");
             return;
         }
+        var overrides = new Dictionary<string, bool>();
+        foreach (string word in words.Skip(1))
+        {
+            string[] pair = word.Split('=');
+            overrides[pair[0]] = pair.Length > 1 && pair[1] == "1";
+        }
         if (words.Length > 0 && words[0] == "dismiss")
         {
-            dialog.Dismiss();
+            dialog.Dismiss(overrides);
         }
         else
         {
-            var overrides = new Dictionary<string, bool>();
-            foreach (string word in words.Skip(1))
-            {
-                string[] pair = word.Split('=');
-                overrides[pair[0]] = pair.Length > 1 && pair[1] == "1";
-            }
             dialog.Accept(overrides);
         }
         Frames(1);
@@ -180,18 +181,52 @@ public static class Program
                 if (token != null)
                 {
                     line += " #" + token.index + " " + token.state + (token.pointerFX != null && token.pointerFX.isPlaying ? " pointer" : "");
+                    Image image = token.GetComponent<Image>();
+                    if (image.sprite != null && image.sprite.name.StartsWith("token_frozen"))
+                    {
+                        line += " frozen";
+                    }
+                    if (token.teleportSelectionOutlineParticles.isPlaying)
+                    {
+                        line += " selected";
+                    }
                 }
                 ItemButton item = touchable as ItemButton;
                 if (item != null && item.pointerFX != null && item.pointerFX.gameObject.activeInHierarchy)
                 {
                     line += " pointer";
                 }
+                if (item != null && item.selection != null && item.selection.gameObject.activeInHierarchy)
+                {
+                    line += " selected";
+                }
+                Puzzle puzzle = touchable is HintButton ? touchable.transform.parent.GetComponent<Puzzle>() : null;
+                if (puzzle != null && puzzle.HighlightHintFX.activeInHierarchy)
+                {
+                    line += " highlight";
+                }
+                show = true;
+            }
+            // A portal shows its lock state and its frame, as the player sees them.
+            PuzzlePortal portal = go.GetComponent<PuzzlePortal>();
+            if (portal != null)
+            {
+                line += "  portal " + (portal.LockedState.activeSelf ? "locked" : portal.UnlockedState.activeSelf ? "unlocked" : "hidden");
+                line += portal.Frame.sprite != null ? ", frame " + portal.Frame.sprite.name : "";
                 show = true;
             }
             if (show)
             {
                 s_out.WriteLine(line);
             }
+        }
+
+        // The board's columns, as the player sees the grid: one per distinct token x position.
+        int columns = EngineLoop.SceneObjects().Where(go => go.activeInHierarchy && go.GetComponent<Token>() != null)
+            .Select(go => go.GetComponent<RectTransform>().anchoredPosition.x).Distinct().Count();
+        if (columns > 0)
+        {
+            s_out.WriteLine("board columns: " + columns);
         }
 
         ConsentDialog dialog = ConsentDialog.Shown;
@@ -206,6 +241,19 @@ public static class Program
                     s_out.WriteLine("consent toggle " + id + ": " + toggle.Title + (toggle.IsOn ? " = 1" : " = 0"));
                 }
             }
+        }
+
+        // The one-shot sounds played since the last screen, as a player would hear them.
+        foreach (Sound sound in AudioManager.instance.sounds)
+        {
+            int count = sound.source.oneShotCount;
+            int heard;
+            s_heard.TryGetValue(sound.name, out heard);
+            if (count > heard)
+            {
+                s_out.WriteLine("sound " + sound.name + (sound.source.mute ? " (muted)" : ""));
+            }
+            s_heard[sound.name] = count;
         }
     }
 
@@ -287,9 +335,15 @@ public static class Program
 
         initializer.login.gameObject.SetActive(false);
         initializer.playerPanel.PointerFX.SetActive(false);
+        foreach (ItemButton item in new[] { initializer.puzzle.itemBar.freezeButton, initializer.puzzle.itemBar.teleportButton, initializer.puzzle.itemBar.lightningButton })
+        {
+            item.pointerFX.gameObject.SetActive(false);
+            item.selection.gameObject.SetActive(false);
+        }
         initializer.playerPanel.gameObject.SetActive(false);
         LevelTransitionManager transitions = initializer.puzzle.GetComponent<LevelTransitionManager>();
         transitions.CompleteTransition.SetActive(false);
+        transitions.GameOverText.text = "Game Over"; // the overlay's fixed text, as the scene holds it
         transitions.GameOverText.gameObject.SetActive(false);
         initializer.puzzle.gameObject.SetActive(false);
         initializer.wheelOfFortune.gameObject.SetActive(false);
@@ -335,6 +389,7 @@ public static class Program
 
         // The notification texts sit on badges the panel shows and hides through their parent.
         panel.PrivacyNotificationText = Text(Node(panel.gameObject, "PrivacyNotification"), "PrivacyNotificationText");
+        panel.PrivacyNotificationText.text = "!"; // the badge's fixed text, as the scene holds it
         panel.WheelNotificationText = Text(Node(panel.gameObject, "WheelNotification"), "WheelNotificationText");
         return panel;
     }
@@ -377,7 +432,19 @@ public static class Program
         token.AddComponent<Image>();
         token.AddComponent<Canvas>();
         token.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
+        // The arrow and the blink keep playing until the tutorial stops them.
+        Token tokenComponent = token.GetComponent<Token>();
+        tokenComponent.pointerFX = Looping(token, "pointerFX");
+        tokenComponent.blinkingFX = Looping(token, "blinkingFX");
         return puzzle;
+    }
+
+    private static ParticleSystem Looping(GameObject parent, string name)
+    {
+        ParticleSystem system = Add<ParticleSystem>(parent, name);
+        ParticleSystem.MainModule main = system.main;
+        main.loop = true;
+        return system;
     }
 
     private static ItemButton NewItemButton(ItemBar itemBar, string name, ItemType type)
@@ -429,7 +496,13 @@ public static class Program
     private static GameObject NewFireworks(Analysis analysis, string name)
     {
         GameObject fireworks = Node(analysis.gameObject, name);
-        fireworks.AddComponent<ParticleSystem>();
+        // Rockets burst out half a second into each two-second cycle; the system plays when shown.
+        ParticleSystem particles = fireworks.AddComponent<ParticleSystem>();
+        ParticleSystem.MainModule main = particles.main;
+        main.duration = 2f;
+        main.loop = true;
+        main.playOnAwake = true;
+        particles.emission.SetBursts(new[] { new ParticleSystem.Burst(0.5f, 10) });
         fireworks.AddComponent<FireworksParticleManager>();
         fireworks.SetActive(false);
         return fireworks;

@@ -71,6 +71,7 @@ public class AdManager
         {
             m_interstitialShown = true;
             m_lastInterstitialTime = Time.time;
+            Debug.Log("Showing interstitial ad");
             Advertising.ShowInterstitialAd();
         }
         else

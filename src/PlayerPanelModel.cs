@@ -31,7 +31,7 @@ public class PlayerPanelModel
         // After difficulty is purchased, tutorial step is not stored in save file since it will
         // be recomputed after the game controller starts to determine if the player is finished
         // with the panel tutorial or not.
-        if (m_tutorialSteps[m_currentTutorialStepIndex] != TutorialStep.PANEL_PURCHASE_DIFFICULTY)
+        if (m_tutorialSteps[m_currentTutorialStepIndex] < TutorialStep.PANEL_PURCHASE_DIFFICULTY)
         {
             DataManager.Instance.PlayerData.tutorialPlayerPanelStep = m_currentTutorialStepIndex;
         }

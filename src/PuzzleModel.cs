@@ -160,6 +160,7 @@ public class PuzzleModel : ISolveUtilListener
                 m_unfreezeIndices.Clear();
                 m_unfreezeIndices.Add(index);
                 m_puzzleController.OnUnfreezeComputed(m_unfreezeIndices);
+                m_puzzleController.EnableControls();
             }
             else
             {

@@ -1,5 +1,6 @@
-// Stand-in for EasyMobile's GameServices sign-in: Init signs in a local player at once and always
-// succeeds (UserLoginSucceeded); UserLoginFailed is never raised. The player itself is
+// Stand-in for EasyMobile's GameServices sign-in: Init signs in a local player and always
+// succeeds (UserLoginSucceeded), answering on the next frame as a platform sign-in answers later;
+// UserLoginFailed is never raised. The player itself is
 // UnityEngine's Social.localUser. GameServices.SavedGames is in SavedGames.cs.
 using System;
 
@@ -22,11 +23,14 @@ namespace EasyMobile
                 return;
             }
 
-            s_initialized = true;
-            if (UserLoginSucceeded != null)
+            EngineLoop.RunNextFrame(() =>
             {
-                UserLoginSucceeded();
-            }
+                s_initialized = true;
+                if (UserLoginSucceeded != null)
+                {
+                    UserLoginSucceeded();
+                }
+            });
         }
 
         public static bool IsInitialized()

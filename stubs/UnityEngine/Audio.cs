@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource and AudioClip: plays nothing but keeps its settings and
-// whether it is playing (from Play until Stop).
+// whether it is playing (from Play until Stop), and counts its one-shots for the host to show.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -32,6 +32,10 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
+            oneShotCount++;
         }
+
+        // Not a Unity member: the host reads it to show which sounds were heard.
+        public int oneShotCount { get; private set; }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player loop, plus the driver API the host uses (EngineLoop is not a Unity
 // type). Runs the life cycle by reflection (Awake, OnEnable, OnDisable, Start, Update, LateUpdate,
-// FixedUpdate, OnDestroy), coroutines, the scene fill of null serialized references, deferred
-// destroys, and the prefab registry that Resources.Load<GameObject> reads.
+// FixedUpdate, OnDestroy), coroutines, plug-in answers due next frame, particle systems that play
+// on awake, the scene fill of null serialized references, deferred destroys, and the prefab registry
+// that Resources.Load<GameObject> reads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +31,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         private static readonly List<Object> s_pendingDestroy = new List<Object>();
         private static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
+        private static readonly List<Action> s_nextFrame = new List<Action>();
         private static int s_frame;
         private static int s_fixedSteps;
 
@@ -41,6 +43,13 @@ namespace UnityEngine
             s_frame++;
             Time.time = (float)(s_frame / 60.0);
             Input.BeginFrame();
+
+            Action[] answers = s_nextFrame.ToArray();
+            s_nextFrame.Clear();
+            foreach (Action answer in answers)
+            {
+                answer();
+            }
 
             RunPendingStarts();
 
@@ -125,6 +134,12 @@ namespace UnityEngine
 
         // ------------------------------------------------------------------------------------------
         // Engine internals
+
+        // Plug-in stand-ins answer asynchronous calls (a sign-in) at the start of the next frame.
+        internal static void RunNextFrame(Action action)
+        {
+            s_nextFrame.Add(action);
+        }
 
         internal static GameObject FindPrefab(string resourcePath)
         {
@@ -225,6 +240,12 @@ namespace UnityEngine
                 if (!ReferenceEquals(behaviour, null) && !behaviour.m_destroyed)
                 {
                     ActivateBehaviour(behaviour);
+                }
+                ParticleSystem particles = component as ParticleSystem;
+                if (!ReferenceEquals(particles, null) && particles.main.playOnAwake)
+                {
+                    particles.Stop();
+                    particles.Play();
                 }
             }
             foreach (Transform child in go.transform.m_children.ToArray())

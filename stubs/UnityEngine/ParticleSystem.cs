@@ -1,13 +1,15 @@
 // Stand-in for UnityEngine.ParticleSystem, its main and emission modules and bursts, and
 // ParticleSystemRenderer: nothing is drawn; a played system emits for main.duration seconds of game
 // time (forever when main.loop), and its particle count is the burst counts reached in the current
-// cycle while it emits. Defaults here: duration 1 s, not looping, not playing until Play.
+// cycle while it emits. A system set to play on awake starts again each time its object becomes
+// active. Defaults here: duration 1 s, not looping, not playing on awake, not playing until Play.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
         private float m_duration = 1f;
         private bool m_loop;
+        private bool m_playOnAwake;
         private MinMaxGradient m_startColor = new MinMaxGradient(new Color(1f, 1f, 1f, 1f));
         [SerializeField] private Burst[] m_bursts = new Burst[0];
         private bool m_playing;
@@ -96,6 +98,12 @@ namespace UnityEngine
             {
                 get { return m_system.m_loop; }
                 set { m_system.m_loop = value; }
+            }
+
+            public bool playOnAwake
+            {
+                get { return m_system.m_playOnAwake; }
+                set { m_system.m_playOnAwake = value; }
             }
 
             public MinMaxGradient startColor

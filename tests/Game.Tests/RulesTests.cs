@@ -114,21 +114,21 @@ namespace Game.Tests
             Assert.Equal(solvable, m_solvable);
         }
 
-        public void OnLevelGenerationPrepared(List<LevelGenerationToken> result)
+        void ILevelGeneratorListener.OnLevelGenerationPrepared(List<LevelGenerationToken> result)
         {
             m_levelPrepared = true;
         }
 
-        public void OnLevelGenerationComplete()
+        void ILevelGeneratorListener.OnLevelGenerationComplete()
         {
         }
 
-        public void OnReceiveSolvabilityResult(bool solvable)
+        void ISolveUtilListener.OnReceiveSolvabilityResult(bool solvable)
         {
             m_solvable = solvable;
         }
 
-        public void OnReceiveHintResults(HashSet<int> indices, bool solvable, long computationTime)
+        void ISolveUtilListener.OnReceiveHintResults(HashSet<int> indices, bool solvable, long computationTime)
         {
         }
     }

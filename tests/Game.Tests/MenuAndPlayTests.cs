@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 4 (menu) and 5 (playing a generated board) from the host. PuzzleModel's rules (flips at
+    /// edges and corners, star limits, game-over count) are checked on the boards the host plays:
+    /// the model needs the whole puzzle view and the game's singletons, which only the scene has.
+    /// </summary>
+    public class MenuAndPlayTests
+    {
+        private static string Seeded(int coins, params bool[] unlocked)
+        {
+            return HostRun.SeededDataDir(p =>
+            {
+                p.coins = coins;
+                p.fortunaTutorialCompleted = true;
+                unlocked.CopyTo(p.difficultyStates, 0);
+            });
+        }
+
+        [Fact]
+        public void PortalsShowLockNameProgressAndFrame()
+        {
+            string dir = HostRun.SeededDataDir(p =>
+            {
+                p.difficultyStates = new[] { true, true, true, true, false };
+                p.starsNovice = 124;
+                p.starsExpert = 125;
+                p.starsMaster = 375;
+                p.starsLegend = 875;
+            });
+            string screen = HostRun.Run(dir, "wait 3\nscreen");
+            Assert.Contains("NovicePortal  portal unlocked, frame frame_default", screen);
+            Assert.Contains("NovicePortal/ProgressText: 124/125", screen);
+            Assert.Contains("ExpertPortal  portal unlocked, frame frame_bronze", screen);
+            Assert.Contains("ExpertPortal/ProgressText: 0/250", screen);
+            Assert.Contains("MasterPortal  portal unlocked, frame frame_silver", screen);
+            Assert.Contains("LegendPortal  portal unlocked, frame frame_gold", screen);
+            Assert.Contains("LegendPortal/ProgressText: 875", screen);
+            Assert.Contains("DivinityPortal  portal locked", screen);
+            Assert.Contains("DivinityPortal/NameText: Divinity", screen);
+            Assert.Contains("DivinityPortal/PortalText: Unlock", screen);
+        }
+
+        [Fact]
+        public void UnlockingExpertChargesItsPriceAndTheSwitchesMute()
+        {
+            string dir = Seeded(1000, true);
+            string output = HostRun.Run(dir, "wait 3\ntap musicButton\ntap soundButton\ntap ExpertPortal/Button\nwait 1\nscreen\ntap buyButton\nwait 1\nscreen");
+            Assert.Contains("BuyDialog/itemTitle: Unlock Expert", output);
+            Assert.Contains("BuyDialog/priceCoins: Price: 1000", output);
+            Assert.Contains("ExpertPortal  portal unlocked", output);
+            Assert.Contains("MasterPortal  portal locked", output);
+            PlayerData saved = HostRun.SavedPlayer(dir);
+            Assert.Equal(0, saved.coins);
+            Assert.True(saved.difficultyStates[(int)Difficulty.EXPERT]);
+            Assert.True(saved.backgroundMusicMuted);
+            Assert.True(saved.soundsMuted);
+        }
+
+        [Fact]
+        public void TooFewCoinsForExpertOpensTheShopOnTheCoinOffers()
+        {
+            string output = HostRun.Run(Seeded(999, true), "wait 3\ntap ExpertPortal/Button\nwait 1\ntap buyButton\nwait 1\nscreen\ntap positiveButton\nwait 2\nscreen");
+            Assert.Contains("YesNoDialog/description: You don't have enough coins.", output);
+            string shop = output.Split("ok\n").Last(chunk => chunk.Length > 0);
+            Assert.Contains("CoinsOffer1000/buyButton  [tap]", shop);
+            Assert.Contains("FreezeOffer3/buyButton  [locked]", shop);
+            Assert.Contains("ExpertPortal  portal locked", shop);
+        }
+
+        [Fact]
+        public void TurnsFlipNeighboursCountDownToEachLimitEndInGameOverAndReset()
+        {
+            // Divinity's boards are the largest, with the most edges.
+            using (var host = new Session(Seeded(0, true, true, true, true, true)))
+            {
+                host.Do("tap DivinityPortal/Button");
+                string[] start = host.Board();
+                int cols = host.Columns;
+                // A board where a side token has a flippable one across the edge, in the row before
+                // or after, so a flip wrapping around the edge would show.
+                for (int attempt = 0; attempt < 5 && !Flippables(start).Any(i => AcrossEdge(start, i, cols)); attempt++)
+                {
+                    host.Do("tap backButton");
+                    host.Do("wait 1");
+                    host.Do("tap positiveButton");
+                    host.Do("wait 1");
+                    host.Do("tap DivinityPortal/Button");
+                    start = host.Board();
+                    cols = host.Columns;
+                }
+                int limit = host.TurnsToLimit();
+                int rows = start.Length / cols;
+
+                // Those tokens first, then corners and edges: each flips with its flippable
+                // orthogonal neighbours only.
+                Func<int, int> edges = i => (AcrossEdge(start, i, cols) ? 2 : 0) + (i % cols == 0 || i % cols == cols - 1 || i / cols == 0 || i / cols == rows - 1 ? 1 : 0);
+                string[] board = start;
+                int turn = 0;
+                foreach (int i in Flippables(start).OrderByDescending(edges))
+                {
+                    string[] next = Press(board, i, cols);
+                    if (turn == limit + 5 || !next.Contains("UNSOLVED"))
+                    {
+                        continue;
+                    }
+                    host.Do("tap Token " + i);
+                    host.Do("wait 1");
+                    turn++;
+                    Assert.Equal(next, host.Board());
+                    Assert.Equal(Countdown(limit, turn), host.TurnsToLimit());
+                    board = next;
+                }
+
+                host.Do("tap resetButton");
+                Assert.Equal(start, host.Board());
+                Assert.Equal(limit, host.TurnsToLimit());
+
+                // The last allowed turn is the sixth past the three-star limit.
+                int token = Flippables(start).First(i => Press(start, i, cols).Contains("UNSOLVED"));
+                for (turn = 1; turn <= limit + 6; turn++)
+                {
+                    host.Do("tap Token " + token);
+                    host.Do("wait 1");
+                    Assert.Equal(turn == limit + 6, host.Do("screen").Contains("GameOverText: Game Over"));
+                }
+                Assert.Equal(start, host.Board());
+                Assert.Equal(limit, host.TurnsToLimit());
+            }
+        }
+
+        [Fact]
+        public void BackAsksFirstAndSolvingAfterALimitPaysTwoStars()
+        {
+            string dir = Seeded(0, true, true);
+            using (var host = new Session(dir))
+            {
+                host.Do("tap ExpertPortal/Button");
+                host.Board();
+                host.Do("tap backButton");
+                host.Do("wait 1");
+                Assert.Contains("YesNoDialog/description: Leave this puzzle and go back to the menu?", host.Do("screen"));
+                host.Do("tap negativeButton");
+                host.Do("wait 1");
+                Assert.Contains("Puzzle/resetButton  [tap]", host.Do("screen"));
+                host.Do("tap backButton");
+                host.Do("wait 1");
+                host.Do("tap positiveButton");
+                host.Do("wait 1");
+                string menu = host.Do("screen");
+                Assert.Contains("ExpertPortal/Button  [tap]", menu);
+                Assert.DoesNotContain("Puzzle/", menu);
+
+                host.Do("tap ExpertPortal/Button");
+                string[] board = host.Board();
+                int limit = host.TurnsToLimit();
+                List<int> solution = Solve(board, host.Columns);
+                // A token twice, as often as it takes to pass the three-star limit but not the next.
+                int extra = Math.Max(2, (limit - solution.Count + 2) / 2 * 2);
+                foreach (int i in Enumerable.Repeat(Flippables(board).First(), extra).Concat(solution))
+                {
+                    host.Do("tap Token " + i);
+                    host.Do("wait 1");
+                }
+                host.Do("wait 4");
+                Assert.Contains("Analysis/xpCount: Fortuna dust", host.Do("screen"));
+            }
+            PlayerData saved = HostRun.SavedPlayer(dir);
+            Assert.Equal(1, saved.puzzleCompletedExpert);
+            Assert.Equal(2, saved.starsExpert);
+        }
+
+        private static int Countdown(int limit, int turn)
+        {
+            // Turns left before the next limit; passing one aims at the next, two turns further.
+            int passed = Math.Min(3, Math.Max(0, (turn - limit + 1) / 2));
+            return limit + 2 * passed - turn;
+        }
+
+        private static IEnumerable<int> Flippables(string[] board)
+        {
+            return Enumerable.Range(0, board.Length).Where(i => board[i] == "SOLVED" || board[i] == "UNSOLVED");
+        }
+
+        private static bool AcrossEdge(string[] board, int i, int cols)
+        {
+            Func<int, bool> flippable = n => n >= 0 && n < board.Length && Flippables(board).Contains(n);
+            return (i % cols == 0 && flippable(i - 1)) || (i % cols == cols - 1 && flippable(i + 1));
+        }
+
+        private static string[] Press(string[] board, int i, int cols)
+        {
+            string[] next = (string[])board.Clone();
+            foreach (int n in new[] { i, i % cols != 0 ? i - 1 : -1, i - cols, i % cols != cols - 1 ? i + 1 : -1, i + cols })
+            {
+                if (n >= 0 && n < next.Length && (next[n] == "SOLVED" || next[n] == "UNSOLVED"))
+                {
+                    next[n] = next[n] == "SOLVED" ? "UNSOLVED" : "SOLVED";
+                }
+            }
+            return next;
+        }
+
+        private static List<int> Solve(string[] board, int cols)
+        {
+            List<int> flippables = Flippables(board).ToList();
+            return Enumerable.Range(0, 1 << flippables.Count)
+                .Select(mask => flippables.Where((i, bit) => (mask >> bit & 1) == 1).ToList())
+                .Where(presses => !presses.Aggregate(board, (b, i) => Press(b, i, cols)).Contains("UNSOLVED"))
+                .OrderBy(presses => presses.Count).First();
+        }
+
+        /// <summary>
+        /// A host driven one command at a time, since each generated board is random.
+        /// </summary>
+        private sealed class Session : IDisposable
+        {
+            private readonly Process m_process;
+
+            public int Columns { get; private set; }
+
+            public Session(string dataDir)
+            {
+                var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
+                {
+                    RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+                    WorkingDirectory = AppContext.BaseDirectory,
+                };
+                info.Environment["GAME_DATA_DIR"] = dataDir;
+                info.Environment["LANG"] = info.Environment["LC_ALL"] = "en_US.UTF-8";
+                m_process = Process.Start(info);
+                m_process.ErrorDataReceived += (sender, e) => { };
+                m_process.BeginErrorReadLine();
+                Do("wait 3");
+            }
+
+            public string Do(string command)
+            {
+                m_process.StandardInput.WriteLine(command);
+                string output = "";
+                for (string line = m_process.StandardOutput.ReadLine(); line != "ok"; line = m_process.StandardOutput.ReadLine())
+                {
+                    Assert.True(line != null, "host ended");
+                    output += line + "\n";
+                }
+                return output;
+            }
+
+            /// <summary>
+            /// The token states once the board takes touches again (the level is built on a worker
+            /// thread, so this waits for it).
+            /// </summary>
+            public string[] Board()
+            {
+                for (int i = 0; i < 400; i++)
+                {
+                    string screen = Do("screen");
+                    List<Match> tokens = Regex.Matches(screen, @"\[tap\] #(\d+) (\w+)").OrderBy(m => int.Parse(m.Groups[1].Value)).ToList();
+                    if (tokens.Count > 0 && screen.Contains("Puzzle/resetButton  [tap]") && !screen.Contains("GameOverText"))
+                    {
+                        Columns = int.Parse(Regex.Match(screen, @"board columns: (\d+)").Groups[1].Value);
+                        return tokens.Select(m => m.Groups[2].Value).ToArray();
+                    }
+                    // The worker thread runs in real time, the --fast frames don't wait for it.
+                    Thread.Sleep(50);
+                    Do("wait 0.5");
+                }
+                throw new TimeoutException("no board");
+            }
+
+            public int TurnsToLimit()
+            {
+                return int.Parse(Regex.Match(Do("screen"), @"TurnCountText: (\d+)").Groups[1].Value);
+            }
+
+            public void Dispose()
+            {
+                m_process.StandardInput.WriteLine("quit");
+                if (!m_process.WaitForExit(30000))
+                {
+                    m_process.Kill(true);
+                }
+                m_process.Dispose();
+            }
+        }
+    }
+}

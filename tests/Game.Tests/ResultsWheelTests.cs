@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using EasyMobile;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 9 (results) and 10 (wheel of fortune) from the host; in process, AnalysisModel's dust,
+    // replay and level-up rules and WheelOfFortuneModel's pools and rewards.
+    [Collection("Game singletons")]
+    public class ResultsWheelTests
+    {
+        // The host as a child process, answering one command at a time, since a generated board
+        // can only be solved by reading the screen (the hint marks solution tokens with "pointer").
+        private sealed class Session : IDisposable
+        {
+            private readonly Process m_process;
+            private readonly StringBuilder m_errors = new StringBuilder();
+
+            public Session(string dataDir)
+            {
+                var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    WorkingDirectory = AppContext.BaseDirectory,
+                };
+                info.Environment["GAME_DATA_DIR"] = dataDir;
+                info.Environment["LANG"] = info.Environment["LC_ALL"] = "en_US.UTF-8";
+                m_process = Process.Start(info);
+                m_process.ErrorDataReceived += (sender, e) => { lock (m_errors) m_errors.AppendLine(e.Data); };
+                m_process.BeginErrorReadLine();
+            }
+
+            public string Errors { get { lock (m_errors) return m_errors.ToString(); } }
+
+            public string Do(params string[] commands)
+            {
+                var output = new StringBuilder();
+                foreach (string command in commands)
+                {
+                    m_process.StandardInput.WriteLine(command);
+                    m_process.StandardInput.Flush();
+                    string line;
+                    while ((line = m_process.StandardOutput.ReadLine()) != "ok")
+                    {
+                        Assert.True(line != null, "host ended:\n" + output + Errors);
+                        output.AppendLine(line);
+                    }
+                }
+                return output.ToString();
+            }
+
+            public void Dispose()
+            {
+                m_process.StandardInput.WriteLine("quit");
+                if (!m_process.WaitForExit(60000))
+                {
+                    m_process.Kill(true);
+                }
+                m_process.WaitForExit();   // all of stderr read
+            }
+        }
+
+        private static string Seed(Action<PlayerData> edit)
+        {
+            return HostRun.SeededDataDir(p => { p.tutorialRewardsReceived = true; p.difficultyStates[0] = true; p.coins = 2000; edit(p); });
+        }
+
+        // Touches the tokens the hint marks, asking for a hint (ad) whenever none is marked.
+        private static string Win(Session s)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                string screen = s.Do("screen");
+                if (screen.Contains("Scene/Analysis") || screen.Contains("Scene/TutorialDialog"))
+                {
+                    return screen;
+                }
+                Match marked = Regex.Match(screen, @"Token (\d+)  \[tap\] #\d+ \w+ pointer");
+                if (marked.Success)
+                {
+                    s.Do("tap Token " + marked.Groups[1].Value, "wait 1");
+                }
+                else
+                {
+                    s.Do("tap hintButton", "wait 1", "tap WatchAdButton", "wait 2");
+                }
+            }
+            throw new Exception("board not won:\n" + s.Errors);
+        }
+
+        private static string Board(string screen)
+        {
+            return string.Join(" ", Regex.Matches(screen, @"#\d+ \w+").Select(m => m.Value));
+        }
+
+        private static readonly string[] Items = { "", "1 Freeze", "1 Teleport", "1 Lightning" };
+
+        // Runs a spin and checks the toasted reward is the one saved.
+        private static void SpinAndCheck(Session s, string dir, params string[] taps)
+        {
+            PlayerData before = HostRun.SavedPlayer(dir);
+            s.Do(taps);
+            string toast = "";
+            for (int i = 0; i < 40 && toast == ""; i++)
+            {
+                toast = Regex.Match(s.Do("wait 0.25", "screen"), @"RewardToast/Description: (.*)").Groups[1].Value.Trim();
+            }
+            int[] reward = new int[4];
+            if (toast.EndsWith("Coins"))
+            {
+                reward[0] = int.Parse(toast.Split(' ')[0]);
+            }
+            else
+            {
+                reward[Array.IndexOf(Items, toast)] = 1;
+            }
+            PlayerData after = HostRun.SavedPlayer(dir);
+            Assert.Equal(new[] { before.coins + reward[0], before.freezeItems + reward[1], before.teleportItems + reward[2], before.lightningItems + reward[3] },
+                new[] { after.coins, after.freezeItems, after.teleportItems, after.lightningItems });
+            s.Do("wait 6");
+        }
+
+        [Fact]
+        public void FirstResultRunsFortunaTutorialThenDoublesForCoinsAndPaysTheLevelUpVoucher()
+        {
+            string dir = Seed(p => { p.wheelTutorialCompleted = true; });
+            using (var s = new Session(dir))
+            {
+                s.Do("wait 3", "tap NovicePortal/Button", "wait 10");
+                Assert.Contains("FortunaDustExplanation/TopText", Win(s));
+                Assert.Contains("FortunaProgressExplanation/TopText", s.Do("tap UnderstandButton", "wait 1", "screen"));
+                string screen = s.Do("tap UnderstandButton", "wait 4", "screen");
+                PlayerData once = HostRun.SavedPlayer(dir);
+                Assert.True(once.fortunaTutorialCompleted);
+                // Three stars dropped: the label shows all the dust of this board.
+                Assert.Contains("Analysis/xpCount: Fortuna dust: " + (once.xp - 1650), screen);
+                Assert.Contains("doubleButton  [tap]", screen);
+
+                screen = s.Do("tap doubleButton", "wait 1", "tap BuyButtonCoins", "wait 5", "screen");
+                PlayerData twice = HostRun.SavedPlayer(dir);
+                Assert.Equal(2 * (once.xp - 1650), twice.xp - 1650);
+                Assert.Equal(1850, twice.coins);
+                // 1650 dust is star level 11; level 12 pays a Super Fortuna voucher.
+                Assert.Equal(1, twice.superFortunaCoins);
+                Assert.Contains("RewardToast/Description: 1 Super Fortuna voucher", screen);
+                Assert.Contains("controllButtonsWrapper/nextButton  [tap]", screen);
+
+                Assert.Contains("Analysis/RemoveAdsButton  [tap]", s.Do("wait 5", "tap RemoveAdsButton", "wait 1", "screen"));
+                Assert.False(HostRun.SavedPlayer(dir).noAds);
+
+                SpinAndCheck(s, dir, "tap WheelOfFortuneButton", "wait 2", "tap superSpinButton");
+                Assert.Equal(0, HostRun.SavedPlayer(dir).superFortunaCoins);
+                Assert.Contains("menuButton  [tap]", s.Do("tap WheelOfFortune", "wait 2", "screen"));
+                Assert.Contains("NovicePortal/ProgressText: 3/125", s.Do("tap menuButton", "wait 3", "screen"));
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ReplayPaysOnlyTheImprovementAndNextBuildsANewBoard(bool noAds)
+        {
+            string dir = Seed(p => { p.fortunaTutorialCompleted = true; p.noAds = noAds; });
+            var s = new Session(dir);
+            using (s)
+            {
+                string board = Board(s.Do("wait 3", "tap NovicePortal/Button", "wait 10", "screen"));
+                // Two wasted turns cost the first run a star.
+                string token = Regex.Match(board, @"#(\d+) (UN)?SOLVED").Groups[1].Value;
+                s.Do("tap Token " + token, "wait 1", "tap Token " + token, "wait 1");
+                Assert.Equal(!noAds, Win(s).Contains("RemoveAdsButton"));
+                s.Do("wait 4", "tap collectButton", "wait 4");
+                PlayerData first = HostRun.SavedPlayer(dir);
+                Assert.True(first.starsNovice < 3);
+
+                Assert.Equal(board, Board(s.Do("tap againButton", "wait 5", "screen")));
+                Win(s);
+                s.Do("wait 4");
+                PlayerData replay = HostRun.SavedPlayer(dir);
+                Assert.Equal(3, replay.starsNovice - first.starsNovice);
+                Assert.Equal((3 - first.starsNovice) * replay.skillRating * 10, replay.xp - first.xp);
+
+                Assert.NotEqual(board, Board(s.Do("tap collectButton", "wait 4", "tap nextButton", "wait 5", "screen")));
+                Win(s);
+                Assert.Equal(3, HostRun.SavedPlayer(dir).puzzleCompletedNovice);
+            }
+            // The first result after the Fortuna tutorial shows an interstitial unless No Ads.
+            Assert.Equal(!noAds, s.Errors.Contains("Showing interstitial ad"));
+        }
+
+        [Fact]
+        public void WheelTutorialThenSpinsWithVoucherAndAdAndShowsDropChancesAndShop()
+        {
+            string dir = Seed(p => { p.fortunaCoins = 1; });
+            using (var s = new Session(dir))
+            {
+                Assert.Contains("WheelModeExplanation/TopText", s.Do("wait 3", "tap wheelOfFortuneButton", "wait 2", "screen"));
+                Assert.Contains("WheelExtraExplanation/TopText", s.Do("tap UnderstandButton", "wait 1", "screen"));
+                Assert.Contains("LeftDropChanceText: 100 Coins: 60.00% | 0.00%", s.Do("tap UnderstandButton", "wait 1", "screen"));
+                s.Do("tap UnderstandButton", "wait 1");
+                Assert.True(HostRun.SavedPlayer(dir).wheelTutorialCompleted);
+
+                SpinAndCheck(s, dir, "tap spinButton");
+                Assert.Equal(0, HostRun.SavedPlayer(dir).fortunaCoins);
+
+                Assert.Contains("TitleText: Get a Super Fortuna spin", s.Do("tap superSpinButton", "wait 1", "screen"));
+                SpinAndCheck(s, dir, "tap WatchAdButton");
+                Assert.Equal(0, HostRun.SavedPlayer(dir).superFortunaCoins);
+
+                Assert.Contains("description: Super Fortuna drop chances: / 100 Coins: 0.00% / 200 Coins: 60.00%",
+                    s.Do("tap SuperForuntaBox", "wait 1", "screen"));
+                Assert.Contains("Shop/closeButton  [tap]", s.Do("tap positiveButton", "wait 1", "tap spinButton", "wait 1", "tap VisitShopButton", "wait 3", "screen"));
+                Assert.Contains("WheelOfFortune/spinButton  [tap]", s.Do("tap closeButton", "wait 3", "screen"));
+                Assert.DoesNotContain("Scene/WheelOfFortune", s.Do("tap WheelOfFortune", "wait 2", "screen"));
+            }
+        }
+
+        //##########################################################################################
+        //# IN PROCESS
+        //##########################################################################################
+
+        private static void EnsurePlayerData(bool fullConsent)
+        {
+            if (DataManager.Instance == null)
+            {
+                Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
+                DataManager manager = new GameObject("DataManager").AddComponent<DataManager>();
+                manager.OpeningSaveSuccessful = () => { };
+                manager.ReadingDataSuccessful = () => { };
+                manager.LoadPlayerData();
+                for (int i = 0; i < 3; i++)
+                {
+                    EngineLoop.Frame();
+                }
+            }
+            RuntimeManager.Init();
+            DataManager.Instance.PlayerData = new PlayerData { skillRating = 4 };
+            foreach (string toggle in new[] { "advertising.toggle", "analytics.toggle", "marketing.toggle" })
+            {
+                PlayerPrefs.SetInt(toggle, fullConsent ? 1 : 0);
+            }
+        }
+
+        [Theory]
+        [InlineData(2, 3, true, 40)]    // rating 4: 20 dust, doubled with consent, times 1 star gained
+        [InlineData(2, 3, false, 10)]   // without consent the improvement pays half
+        [InlineData(3, 2, true, 0)]     // no improvement over the best: nothing
+        public void ReplayPaysOnlyTheStarsGainedOverTheBest(int best, int replay, bool consent, int dust)
+        {
+            EnsurePlayerData(consent);
+            AnalysisModel model = new AnalysisModel();
+            model.SetPuzzleResult(best);
+            model.SetReplayedMode(true);
+            model.SetPuzzleResult(replay);
+            int xp = DataManager.Instance.PlayerData.xp;
+            model.CollectReward(false);
+            Assert.Equal(dust, DataManager.Instance.PlayerData.xp - xp);
+            Assert.Equal(dust > 0, model.AnalysisResult.improvedResult);
+        }
+
+        [Fact]
+        public void DustCrossingTwoLevelsPaysEachLevelsVoucher()
+        {
+            EnsurePlayerData(true);
+            DataManager.Instance.PlayerData.xp = 80;   // level 2; 3 stars add 160: levels 3 and 4
+            AnalysisModel model = new AnalysisModel();
+            model.SetPuzzleResult(3);
+            model.CollectReward(false);
+            Assert.Equal(new[] { RewardType.SUPER_FORTUNA, RewardType.FORTUNA }, model.AnalysisResult.rewards.ToArray());
+            Assert.Equal(1, DataManager.Instance.PlayerData.fortunaCoins);
+            Assert.Equal(1, DataManager.Instance.PlayerData.superFortunaCoins);
+        }
+
+        [Theory]
+        [InlineData("m_rewardPool", new[] { 60, 20, 8, 4, 5, 3 })]
+        [InlineData("m_rewardPoolSuper", new[] { 0, 60, 20, 6, 6, 6 })]
+        public void WheelPoolsHoldOneEntryPerPercentOfTheShownChances(string pool, int[] counts)
+        {
+            var entries = (List<RewardType>)typeof(WheelOfFortuneModel).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new WheelOfFortuneModel());
+            RewardType[] order = { RewardType.COINS_100, RewardType.COINS_200, RewardType.COINS_500, RewardType.FREEZE, RewardType.TELEPORT, RewardType.LIGHTNING };
+            Assert.Equal(counts, order.Select(type => entries.Count(entry => entry == type)).ToArray());
+        }
+
+        [Theory]
+        [InlineData(RewardType.COINS_100, 100, 0, 0, 0)]
+        [InlineData(RewardType.COINS_200, 200, 0, 0, 0)]
+        [InlineData(RewardType.COINS_500, 500, 0, 0, 0)]
+        [InlineData(RewardType.FREEZE, 0, 1, 0, 0)]
+        [InlineData(RewardType.TELEPORT, 0, 0, 1, 0)]
+        [InlineData(RewardType.LIGHTNING, 0, 0, 0, 1)]
+        public void WheelRewardIsSaved(RewardType reward, int coins, int freeze, int teleport, int lightning)
+        {
+            EnsurePlayerData(true);
+            new WheelOfFortuneModel().SaveReward(reward);
+            PlayerData data = DataManager.Instance.PlayerData;
+            Assert.Equal(new[] { coins, freeze, teleport, lightning }, new[] { data.coins, data.freezeItems, data.teleportItems, data.lightningItems });
+        }
+    }
+}
