@@ -32,7 +32,8 @@ namespace Game.Tests
             {
                 DataDir = HostRun.SeededDataDir(p => { p.coins = 2000; p.difficultyStates[0] = true; edit(p); });
                 m_host = HostRun.Start(DataDir, errors: m_errors);
-                Do("wait 3", "tap NovicePortal/Button", "wait 8");
+                Do("wait 3", "tap NovicePortal/Button");
+                Ready();
             }
 
             public string Do(params string[] commands) { return string.Concat(commands.Select(c => HostRun.Send(m_host, c))); }
@@ -47,8 +48,29 @@ namespace Game.Tests
 
             public void Use(string item, params int[] tokens) { Do(new[] { "tap " + item + "Button" }.Concat(tokens.Select(t => "tap Token " + t)).ToArray()); }
 
+            /// <summary>
+            /// Runs game time until the puzzle's controls are back, or the unsolvable-board dialog
+            /// shows (when allowed); level generation and the solver run on threads of their own.
+            /// </summary>
+            public string Ready(bool orDialog = false)
+            {
+                for (int i = 0; i < 120; i++)
+                {
+                    string screen = Do("wait 0.5", "screen");
+                    if (screen.Contains("resetButton  [tap]") || (orDialog && screen.Contains("positiveButton  [tap]")))
+                    {
+                        return screen;
+                    }
+                }
+                throw new TimeoutException("the puzzle stays locked");
+            }
+
             /// <summary>Waits out an item turn and ignores an unsolvable-board dialog.</summary>
-            public void Settle() { Do("wait 6", "tap negativeButton", "wait 1"); }
+            public void Settle()
+            {
+                Do(Ready(true).Contains("can't be solved") ? "tap negativeButton" : "wait 0");
+                Ready();
+            }
 
             public void Dispose()
             {
@@ -81,20 +103,22 @@ namespace Game.Tests
             {
                 Dictionary<int, string> t = b.Tokens();
                 int cols = int.Parse(Regex.Match(b.Screen(), @"board columns: (\d+)").Groups[1].Value);
-                // A flippable x beside a flippable n whose turn leaves the board unsolved.
+                // A flippable x beside a flippable n whose turn leaves solved and unsolved tokens.
                 var pair = t.Keys.Where(x => Flippable(t[x])).SelectMany(x => new[] { x + 1, x + cols }.Select(n => new { x, n }))
                     .First(p => t.ContainsKey(p.n) && Flippable(t[p.n]) && (p.n == p.x + cols || p.x % cols < cols - 1)
-                        && TurnAround(t, cols, p.n, p.x).ContainsValue("UNSOLVED"));
+                        && new[] { "SOLVED", "UNSOLVED" }.All(TurnAround(t, cols, p.n, p.x).ContainsValue));
 
                 b.Use("freeze", pair.x);
-                b.Do("wait 2");
+                b.Ready();
                 Assert.Equal(t[pair.x] + " frozen", b.Tokens()[pair.x]);
                 Assert.Contains("freezeItemCount: x01", b.Screen());
-                b.Do("tap Token " + pair.x, "wait 2");   // touching a frozen token thaws it
+                b.Do("tap Token " + pair.x);   // touching a frozen token thaws it
+                b.Ready();
                 Assert.Equal(t[pair.x], b.Tokens()[pair.x]);
 
                 b.Use("freeze", pair.x);
-                b.Do("wait 2", "tap Token " + pair.n);
+                b.Ready();
+                b.Do("tap Token " + pair.n);
                 b.Settle();
                 Dictionary<int, string> after = b.Tokens();
                 Assert.Equal(TurnAround(t, cols, pair.n, pair.x), after);   // x stayed, then thawed
@@ -132,6 +156,10 @@ namespace Game.Tests
             {
                 Assert.Contains("GoldOption/PriceInCoinsText: Price: 80", b.Do("tap hintButton", "wait 1", "screen"));
                 b.Do("tap " + option, "wait 2");
+                if (coins >= 80)
+                {
+                    b.Ready();
+                }
                 List<int> marked = b.Tokens().Where(p => p.Value.Contains("pointer")).Select(p => p.Key).ToList();
                 if (coins < 80)
                 {
@@ -141,7 +169,8 @@ namespace Game.Tests
                 }
                 else
                 {
-                    b.Do("tap Token " + marked[0], "wait 2");
+                    b.Do("tap Token " + marked[0]);
+                    b.Ready();
                     Assert.DoesNotContain("pointer", b.Tokens()[marked[0]]);
                 }
                 Assert.Equal(coinsAfter, HostRun.SavedPlayer(b.DataDir).coins);
@@ -167,20 +196,23 @@ namespace Game.Tests
                             continue;
                         }
                         b.Use("lightning", x);
-                        if (!b.Do("wait 3", "screen").Contains("can't be solved"))
+                        if (!b.Ready(true).Contains("can't be solved"))
                         {
                             continue;
                         }
-                        b.Do("tap positiveButton", "wait 6");   // rewind
+                        b.Do("tap positiveButton");   // rewind
+                        b.Ready();
                         Assert.Equal(before, b.Tokens());
                         Assert.Equal(items, ItemCounts(b.Screen()));
 
                         // All else frozen, a turn on x flips it alone; the rewind freezes them again,
                         // turns x back, then thaws them.
                         List<int> others = before.Keys.Where(i => i != x && Flippable(before[i])).ToList();
-                        others.ForEach(i => { b.Use("freeze", i); b.Do("wait 1"); });
-                        Assert.Contains("can't be solved", b.Do("tap Token " + x, "wait 6", "screen"));
-                        b.Do("tap positiveButton", "wait 8");
+                        others.ForEach(i => { b.Use("freeze", i); b.Ready(); });
+                        b.Do("tap Token " + x);
+                        Assert.Contains("can't be solved", b.Ready(true));
+                        b.Do("tap positiveButton");
+                        b.Ready();
                         Assert.Equal(before, b.Tokens());
                         Assert.Equal(items, ItemCounts(b.Screen()));
 
@@ -190,22 +222,22 @@ namespace Game.Tests
                             before = b.Tokens();
                             items = ItemCounts(b.Screen());
                             b.Use("freeze", others[0]);
-                            b.Do("wait 1");
+                            b.Ready();
                             b.Use("teleport", x, y);
-                            if (b.Do("wait 6", "screen").Contains("can't be solved"))
+                            if (b.Ready(true).Contains("can't be solved"))
                             {
-                                b.Do("tap positiveButton", "wait 8");
+                                b.Do("tap positiveButton");
+                                b.Ready();
                                 Assert.Equal(before, b.Tokens());
                                 Assert.Equal(items, ItemCounts(b.Screen()));
 
                                 // Ignored, play goes on without hints until the board is solvable.
                                 b.Use("lightning", x);
-                                Assert.Contains("can't be solved", b.Do("wait 3", "screen"));
-                                string screen = b.Do("tap negativeButton", "wait 1", "screen");
-                                Assert.Contains("hintButton  [locked]", screen);
-                                Assert.Contains("resetButton  [tap]", screen);
+                                Assert.Contains("can't be solved", b.Ready(true));
+                                b.Do("tap negativeButton");
+                                Assert.Contains("hintButton  [locked]", b.Ready());
                                 b.Use("lightning", x);
-                                Assert.Contains("hintButton  [tap]", b.Do("wait 3", "screen"));
+                                Assert.Contains("hintButton  [tap]", b.Ready());
                                 return;
                             }
                         }

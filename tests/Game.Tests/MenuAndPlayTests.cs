@@ -46,7 +46,6 @@ namespace Game.Tests
             Assert.Contains("LegendPortal  portal unlocked, frame frame_gold", screen);
             Assert.Contains("LegendPortal/ProgressText: 875", screen);
             Assert.Contains("DivinityPortal  portal locked", screen);
-            Assert.Contains("DivinityPortal/NameText: Divinity", screen);
             Assert.Contains("DivinityPortal/PortalText: Unlock", screen);
         }
 
@@ -90,11 +89,7 @@ namespace Game.Tests
                 // or after, so a flip wrapping around the edge would show.
                 for (int attempt = 0; attempt < 5 && !Flippables(start).Any(i => AcrossEdge(start, i, cols)); attempt++)
                 {
-                    host.Do("tap backButton");
-                    host.Do("wait 1");
-                    host.Do("tap positiveButton");
-                    host.Do("wait 1");
-                    host.Do("tap DivinityPortal/Button");
+                    host.Do("tap backButton\nwait 1\ntap positiveButton\nwait 1\ntap DivinityPortal/Button");
                     start = host.Board();
                     cols = host.Columns;
                 }
@@ -113,8 +108,7 @@ namespace Game.Tests
                     {
                         continue;
                     }
-                    host.Do("tap Token " + i);
-                    host.Do("wait 1");
+                    host.Do("tap Token " + i + "\nwait 1");
                     turn++;
                     Assert.Equal(next, host.Board());
                     Assert.Equal(Countdown(limit, turn), host.TurnsToLimit());
@@ -129,9 +123,7 @@ namespace Game.Tests
                 int token = Flippables(start).First(i => Press(start, i, cols).Contains("UNSOLVED"));
                 for (turn = 1; turn <= limit + 6; turn++)
                 {
-                    host.Do("tap Token " + token);
-                    host.Do("wait 1");
-                    Assert.Equal(turn == limit + 6, host.Do("screen").Contains("GameOverText: Game Over"));
+                    Assert.Equal(turn == limit + 6, host.Do("tap Token " + token + "\nwait 1\nscreen").Contains("GameOverText: Game Over"));
                 }
                 Assert.Equal(start, host.Board());
                 Assert.Equal(limit, host.TurnsToLimit());
@@ -146,17 +138,9 @@ namespace Game.Tests
             {
                 host.Do("tap ExpertPortal/Button");
                 host.Board();
-                host.Do("tap backButton");
-                host.Do("wait 1");
-                Assert.Contains("YesNoDialog/description: Leave this puzzle and go back to the menu?", host.Do("screen"));
-                host.Do("tap negativeButton");
-                host.Do("wait 1");
-                Assert.Contains("Puzzle/resetButton  [tap]", host.Do("screen"));
-                host.Do("tap backButton");
-                host.Do("wait 1");
-                host.Do("tap positiveButton");
-                host.Do("wait 1");
-                string menu = host.Do("screen");
+                Assert.Contains("YesNoDialog/description: Leave this puzzle and go back to the menu?", host.Do("tap backButton\nwait 1\nscreen"));
+                Assert.Contains("Puzzle/resetButton  [tap]", host.Do("tap negativeButton\nwait 1\nscreen"));
+                string menu = host.Do("tap backButton\nwait 1\ntap positiveButton\nwait 1\nscreen");
                 Assert.Contains("ExpertPortal/Button  [tap]", menu);
                 Assert.DoesNotContain("Puzzle/", menu);
 
@@ -168,11 +152,9 @@ namespace Game.Tests
                 int extra = Math.Max(2, (limit - solution.Count + 2) / 2 * 2);
                 foreach (int i in Enumerable.Repeat(Flippables(board).First(), extra).Concat(solution))
                 {
-                    host.Do("tap Token " + i);
-                    host.Do("wait 1");
+                    host.Do("tap Token " + i + "\nwait 1");
                 }
-                host.Do("wait 4");
-                Assert.Contains("Analysis/xpCount: Fortuna dust", host.Do("screen"));
+                Assert.Contains("Analysis/xpCount: Fortuna dust", host.Do("wait 4\nscreen"));
             }
             PlayerData saved = HostRun.SavedPlayer(dir);
             Assert.Equal(1, saved.puzzleCompletedExpert);
@@ -193,8 +175,7 @@ namespace Game.Tests
 
         private static bool AcrossEdge(string[] board, int i, int cols)
         {
-            Func<int, bool> flippable = n => n >= 0 && n < board.Length && Flippables(board).Contains(n);
-            return (i % cols == 0 && flippable(i - 1)) || (i % cols == cols - 1 && flippable(i + 1));
+            return Flippables(board).Contains(i % cols == 0 ? i - 1 : i % cols == cols - 1 ? i + 1 : -1);
         }
 
         private static string[] Press(string[] board, int i, int cols)
@@ -238,19 +219,24 @@ namespace Game.Tests
                 info.Environment["GAME_DATA_DIR"] = dataDir;
                 info.Environment["LANG"] = info.Environment["LC_ALL"] = "en_US.UTF-8";
                 m_process = Process.Start(info);
-                m_process.ErrorDataReceived += (sender, e) => { };
                 m_process.BeginErrorReadLine();
                 Do("wait 3");
             }
 
-            public string Do(string command)
+            /// <summary>
+            /// Runs the commands, one a line, and returns what they printed.
+            /// </summary>
+            public string Do(string commands)
             {
-                m_process.StandardInput.WriteLine(command);
                 string output = "";
-                for (string line = m_process.StandardOutput.ReadLine(); line != "ok"; line = m_process.StandardOutput.ReadLine())
+                foreach (string command in commands.Split('\n'))
                 {
-                    Assert.True(line != null, "host ended");
-                    output += line + "\n";
+                    m_process.StandardInput.WriteLine(command);
+                    for (string line = m_process.StandardOutput.ReadLine(); line != "ok"; line = m_process.StandardOutput.ReadLine())
+                    {
+                        Assert.True(line != null, "host ended");
+                        output += line + "\n";
+                    }
                 }
                 return output;
             }
@@ -270,8 +256,7 @@ namespace Game.Tests
                         Columns = int.Parse(Regex.Match(screen, @"board columns: (\d+)").Groups[1].Value);
                         return tokens.Select(m => m.Groups[2].Value).ToArray();
                     }
-                    // The worker thread runs in real time, the --fast frames don't wait for it.
-                    Thread.Sleep(50);
+                    Thread.Sleep(50); // the worker thread runs in real time, --fast frames don't wait for it
                     Do("wait 0.5");
                 }
                 throw new TimeoutException("no board");

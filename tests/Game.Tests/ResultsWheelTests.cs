@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -17,56 +16,24 @@ namespace Game.Tests
     [Collection("Game singletons")]
     public class ResultsWheelTests
     {
-        // The host as a child process, answering one command at a time, since a generated board
-        // can only be solved by reading the screen (the hint marks solution tokens with "pointer").
+        // A host answering one command at a time: a generated board is solved by reading the screen.
         private sealed class Session : IDisposable
         {
-            private readonly Process m_process;
-            private readonly StringBuilder m_errors = new StringBuilder();
+            private readonly Process m_host;
+            public readonly StringBuilder Errors = new StringBuilder();
 
-            public Session(string dataDir)
-            {
-                var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                    WorkingDirectory = AppContext.BaseDirectory,
-                };
-                info.Environment["GAME_DATA_DIR"] = dataDir;
-                info.Environment["LANG"] = info.Environment["LC_ALL"] = "en_US.UTF-8";
-                m_process = Process.Start(info);
-                m_process.ErrorDataReceived += (sender, e) => { lock (m_errors) m_errors.AppendLine(e.Data); };
-                m_process.BeginErrorReadLine();
-            }
+            public Session(string dataDir) { m_host = HostRun.Start(dataDir, errors: Errors); }
 
-            public string Errors { get { lock (m_errors) return m_errors.ToString(); } }
-
-            public string Do(params string[] commands)
-            {
-                var output = new StringBuilder();
-                foreach (string command in commands)
-                {
-                    m_process.StandardInput.WriteLine(command);
-                    m_process.StandardInput.Flush();
-                    string line;
-                    while ((line = m_process.StandardOutput.ReadLine()) != "ok")
-                    {
-                        Assert.True(line != null, "host ended:\n" + output + Errors);
-                        output.AppendLine(line);
-                    }
-                }
-                return output.ToString();
-            }
+            public string Do(params string[] commands) { return string.Concat(commands.Select(c => HostRun.Send(m_host, c))); }
 
             public void Dispose()
             {
-                m_process.StandardInput.WriteLine("quit");
-                if (!m_process.WaitForExit(60000))
+                m_host.StandardInput.WriteLine("quit");
+                if (!m_host.WaitForExit(60000))
                 {
-                    m_process.Kill(true);
+                    m_host.Kill(true);
                 }
-                m_process.WaitForExit();   // all of stderr read
+                m_host.WaitForExit();   // all of stderr read
             }
         }
 
@@ -86,16 +53,20 @@ namespace Game.Tests
                     return screen;
                 }
                 Match marked = Regex.Match(screen, @"Token (\d+)  \[tap\] #\d+ \w+ pointer");
-                if (marked.Success)
-                {
-                    s.Do("tap Token " + marked.Groups[1].Value, "wait 1");
-                }
-                else
-                {
-                    s.Do("tap hintButton", "wait 1", "tap WatchAdButton", "wait 2");
-                }
+                s.Do(marked.Success ? new[] { "tap Token " + marked.Groups[1].Value, "wait 1" } : new[] { "tap hintButton", "wait 1", "tap WatchAdButton", "wait 2" });
             }
-            throw new Exception("board not won:\n" + s.Errors);
+            throw new Exception("board not won");
+        }
+
+        // Worker threads (level builder, solver) race the frames of a --fast host, so wait on the screen.
+        private static string Poll(Session s, Func<string, bool> done)
+        {
+            string screen = "";
+            for (int i = 0; i < 40 && !done(screen); i++)
+            {
+                screen = s.Do("wait 0.5", "screen");
+            }
+            return screen;
         }
 
         private static string Board(string screen)
@@ -105,28 +76,23 @@ namespace Game.Tests
 
         private static readonly string[] Items = { "", "1 Freeze", "1 Teleport", "1 Lightning" };
 
-        // Runs a spin and checks the toasted reward is the one saved.
+        private static int[] Funds(PlayerData p) { return new[] { p.coins, p.freezeItems, p.teleportItems, p.lightningItems }; }
+
+        // Runs a spin and checks that the toasted reward is the one saved.
         private static void SpinAndCheck(Session s, string dir, params string[] taps)
         {
-            PlayerData before = HostRun.SavedPlayer(dir);
+            int[] expected = Funds(HostRun.SavedPlayer(dir));
             s.Do(taps);
-            string toast = "";
-            for (int i = 0; i < 40 && toast == ""; i++)
-            {
-                toast = Regex.Match(s.Do("wait 0.25", "screen"), @"RewardToast/Description: (.*)").Groups[1].Value.Trim();
-            }
-            int[] reward = new int[4];
+            string toast = Regex.Match(Poll(s, screen => screen.Contains("RewardToast/Description")), @"RewardToast/Description: (.*)").Groups[1].Value.Trim();
             if (toast.EndsWith("Coins"))
             {
-                reward[0] = int.Parse(toast.Split(' ')[0]);
+                expected[0] += int.Parse(toast.Split(' ')[0]);
             }
             else
             {
-                reward[Array.IndexOf(Items, toast)] = 1;
+                expected[Array.IndexOf(Items, toast)]++;
             }
-            PlayerData after = HostRun.SavedPlayer(dir);
-            Assert.Equal(new[] { before.coins + reward[0], before.freezeItems + reward[1], before.teleportItems + reward[2], before.lightningItems + reward[3] },
-                new[] { after.coins, after.freezeItems, after.teleportItems, after.lightningItems });
+            Assert.Equal(expected, Funds(HostRun.SavedPlayer(dir)));
             s.Do("wait 6");
         }
 
@@ -136,7 +102,7 @@ namespace Game.Tests
             string dir = Seed(p => { p.wheelTutorialCompleted = true; });
             using (var s = new Session(dir))
             {
-                s.Do("wait 3", "tap NovicePortal/Button", "wait 10");
+                s.Do("wait 3", "tap NovicePortal/Button");
                 Assert.Contains("FortunaDustExplanation/TopText", Win(s));
                 Assert.Contains("FortunaProgressExplanation/TopText", s.Do("tap UnderstandButton", "wait 1", "screen"));
                 string screen = s.Do("tap UnderstandButton", "wait 4", "screen");
@@ -174,7 +140,8 @@ namespace Game.Tests
             var s = new Session(dir);
             using (s)
             {
-                string board = Board(s.Do("wait 3", "tap NovicePortal/Button", "wait 10", "screen"));
+                s.Do("wait 3", "tap NovicePortal/Button");
+                string board = Board(Poll(s, screen => screen.Contains("hintButton  [tap]")));
                 // Two wasted turns cost the first run a star.
                 string token = Regex.Match(board, @"#(\d+) (UN)?SOLVED").Groups[1].Value;
                 s.Do("tap Token " + token, "wait 1", "tap Token " + token, "wait 1");
@@ -183,19 +150,21 @@ namespace Game.Tests
                 PlayerData first = HostRun.SavedPlayer(dir);
                 Assert.True(first.starsNovice < 3);
 
-                Assert.Equal(board, Board(s.Do("tap againButton", "wait 5", "screen")));
+                s.Do("tap againButton");
+                Assert.Equal(board, Board(Poll(s, screen => Board(screen) == board)));
                 Win(s);
                 s.Do("wait 4");
                 PlayerData replay = HostRun.SavedPlayer(dir);
                 Assert.Equal(3, replay.starsNovice - first.starsNovice);
                 Assert.Equal((3 - first.starsNovice) * replay.skillRating * 10, replay.xp - first.xp);
 
-                Assert.NotEqual(board, Board(s.Do("tap collectButton", "wait 4", "tap nextButton", "wait 5", "screen")));
+                s.Do("tap collectButton", "wait 4", "tap nextButton");
+                Assert.NotEqual(board, Board(Poll(s, screen => screen.Contains("hintButton  [tap]") && Board(screen) != board)));
                 Win(s);
                 Assert.Equal(3, HostRun.SavedPlayer(dir).puzzleCompletedNovice);
             }
             // The first result after the Fortuna tutorial shows an interstitial unless No Ads.
-            Assert.Equal(!noAds, s.Errors.Contains("Showing interstitial ad"));
+            Assert.Equal(!noAds, s.Errors.ToString().Contains("Showing interstitial ad"));
         }
 
         [Fact]
@@ -284,7 +253,7 @@ namespace Game.Tests
         [Theory]
         [InlineData("m_rewardPool", new[] { 60, 20, 8, 4, 5, 3 })]
         [InlineData("m_rewardPoolSuper", new[] { 0, 60, 20, 6, 6, 6 })]
-        public void WheelPoolsHoldOneEntryPerPercentOfTheShownChances(string pool, int[] counts)
+        public void WheelPoolsHoldOneEntryPerWholePercentOfTheDropChances(string pool, int[] counts)
         {
             var entries = (List<RewardType>)typeof(WheelOfFortuneModel).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new WheelOfFortuneModel());
             RewardType[] order = { RewardType.COINS_100, RewardType.COINS_200, RewardType.COINS_500, RewardType.FREEZE, RewardType.TELEPORT, RewardType.LIGHTNING };
@@ -302,8 +271,7 @@ namespace Game.Tests
         {
             EnsurePlayerData(true);
             new WheelOfFortuneModel().SaveReward(reward);
-            PlayerData data = DataManager.Instance.PlayerData;
-            Assert.Equal(new[] { coins, freeze, teleport, lightning }, new[] { data.coins, data.freezeItems, data.teleportItems, data.lightningItems });
+            Assert.Equal(new[] { coins, freeze, teleport, lightning }, Funds(DataManager.Instance.PlayerData));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -14,10 +15,9 @@ namespace Game.Tests
     /// </summary>
     public class StartSavesTests
     {
-        private static PlayerData Seed(PlayerData p)
+        private static void Seed(PlayerData p)
         {
             p.tutorialRewardsReceived = p.fortunaTutorialCompleted = p.wheelTutorialCompleted = true;
-            return p;
         }
 
         [Fact]
@@ -115,6 +115,51 @@ namespace Game.Tests
             Assert.Contains("sound StarDrop\n", chunks[n - 6]);
             Assert.Matches("hintButton  \\[\\w+\\]\n", chunks[n - 3]);
             Assert.Matches("hintButton  \\[\\w+\\] highlight\n", chunks[n - 1]);
+        }
+
+        [Fact]
+        public void DebugKeyMResetsTheFireworksSoTheirLiveRocketsLaunchAgain()
+        {
+            // One dust short of level 11, so the won board levels up and the fireworks start.
+            string dir = HostRun.SeededDataDir(p => { Seed(p); p.noAds = true; p.difficultyStates[0] = true; p.xp = 1979; });
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory,
+            };
+            info.Environment["GAME_DATA_DIR"] = dir;
+            using (Process host = Process.Start(info))
+            {
+                Func<string, string> run = commands =>
+                {
+                    string output = "";
+                    foreach (string command in commands.Split('\n'))
+                    {
+                        host.StandardInput.WriteLine(command);
+                        for (string line = host.StandardOutput.ReadLine(); line != "ok"; line = host.StandardOutput.ReadLine())
+                        {
+                            output += line ?? throw new Exception("host ended: " + output);
+                            output += "\n";
+                        }
+                    }
+                    return output;
+                };
+                run("wait 3\ntap NovicePortal/Button\nwait 6");
+                // Touch what the hint marks until the board is won.
+                for (int i = 0; i < 30 && !run("screen").Contains("Scene/Analysis"); i++)
+                {
+                    Match marked = Regex.Match(run("screen"), @"Token (\d+)  \[tap\] #\d+ \w+ pointer");
+                    run(marked.Success ? "tap Token " + marked.Groups[1].Value + "\nwait 1" : "tap hintButton\nwait 1\ntap WatchAdButton\nwait 2");
+                }
+                run("wait 3\ntap collectButton");
+                for (int i = 0; i < 100 && !run("wait 0.1\nscreen").Contains("sound FireworkStart"); i++)
+                {
+                }
+                // Half a second after a launch the rockets are up and the next launch is 1.5 s away.
+                Assert.DoesNotContain("sound FireworkStart", run("wait 0.5\nscreen"));
+                Assert.Contains("sound FireworkStart", run("key M\nscreen"));
+                host.StandardInput.WriteLine("quit");
+                host.WaitForExit();
+            }
         }
     }
 }
