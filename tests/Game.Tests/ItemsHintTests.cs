@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -24,19 +22,18 @@ namespace Game.Tests
         /// <summary>A host on a started Novice board, one command at a time: each board is random.</summary>
         private sealed class Board : IDisposable
         {
-            private readonly StringBuilder m_errors = new StringBuilder();
-            private readonly Process m_host;
+            private readonly HostSession m_host;
             public readonly string DataDir;
 
             public Board(Action<PlayerData> edit)
             {
                 DataDir = HostRun.SeededDataDir(p => { p.coins = 2000; p.difficultyStates[0] = true; edit(p); });
-                m_host = HostRun.Start(DataDir, errors: m_errors);
+                m_host = new HostSession(DataDir);
                 Do("wait 3", "tap NovicePortal/Button");
                 Ready();
             }
 
-            public string Do(params string[] commands) { return string.Concat(commands.Select(c => HostRun.Send(m_host, c))); }
+            public string Do(params string[] commands) { return m_host.Do(commands); }
 
             public string Screen() { return Do("screen"); }
 
@@ -74,9 +71,8 @@ namespace Game.Tests
 
             public void Dispose()
             {
-                Do("quit");
-                m_host.WaitForExit(60000);
-                Assert.DoesNotContain("Exception", m_errors.ToString());
+                m_host.Dispose();
+                Assert.DoesNotContain("Exception", m_host.Errors.ToString());
             }
         }
 
@@ -247,21 +243,6 @@ namespace Game.Tests
             Assert.Fail("no board with an unsolvable strike and teleport");
         }
 
-        private static PlayerData NewPlayer(int coins)
-        {
-            // An empty data folder loads at once as a new player.
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
-            if (DataManager.Instance == null)
-            {
-                new GameObject("DataManager").AddComponent<DataManager>();
-            }
-            DataManager.Instance.OpeningSaveSuccessful = () => { };
-            DataManager.Instance.ReadingDataSuccessful = () => { };
-            DataManager.Instance.LoadPlayerData();
-            DataManager.Instance.PlayerData.coins = coins;
-            return DataManager.Instance.PlayerData;
-        }
-
         [Theory]
         [InlineData(OfferType.UNLOCK_MASTER, 1, 3000f, 3000, 0)]
         [InlineData(OfferType.TELEPORT, 3, 600f, 1000, 400)]
@@ -269,7 +250,8 @@ namespace Game.Tests
         [InlineData(OfferType.FREEZE, 3, 750f, 749, 749)]
         public void CoinPurchaseChargesWhenThePlayerHasThePriceAndGrantsTheOffer(OfferType type, int amount, float price, int coins, int coinsAfter)
         {
-            PlayerData player = NewPlayer(coins);
+            PlayerData player = HostRun.InProcessPlayer();
+            player.coins = coins;
             PurchaseManager.Instance.PurchaseItemWithCoins(type, amount, price, this);
             bool paid = coinsAfter < coins;
             Assert.Equal(paid ? PurchaseMessage.SUCCESS : PurchaseMessage.FAIL_INSUFFICIENT_FUNDS, m_answer);

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -80,20 +78,18 @@ namespace Game.Tests
         public void TurnsFlipNeighboursCountDownToEachLimitEndInGameOverAndReset()
         {
             // Divinity's boards are the largest, with the most edges.
-            using (var host = new Session(Seeded(0, true, true, true, true, true)))
+            using (var host = new HostSession(Seeded(0, true, true, true, true, true)))
             {
-                host.Do("tap DivinityPortal/Button");
-                string[] start = host.Board();
-                int cols = host.Columns;
+                host.Do("wait 3", "tap DivinityPortal/Button");
+                string[] start = Board(host, out int cols);
                 // A board where a side token has a flippable one across the edge, in the row before
                 // or after, so a flip wrapping around the edge would show.
                 for (int attempt = 0; attempt < 5 && !Flippables(start).Any(i => AcrossEdge(start, i, cols)); attempt++)
                 {
                     host.Do("tap backButton\nwait 1\ntap positiveButton\nwait 1\ntap DivinityPortal/Button");
-                    start = host.Board();
-                    cols = host.Columns;
+                    start = Board(host, out cols);
                 }
-                int limit = host.TurnsToLimit();
+                int limit = TurnsToLimit(host);
                 int rows = start.Length / cols;
 
                 // Those tokens first, then corners and edges: each flips with its flippable
@@ -110,14 +106,14 @@ namespace Game.Tests
                     }
                     host.Do("tap Token " + i + "\nwait 1");
                     turn++;
-                    Assert.Equal(next, host.Board());
-                    Assert.Equal(Countdown(limit, turn), host.TurnsToLimit());
+                    Assert.Equal(next, Board(host, out _));
+                    Assert.Equal(Countdown(limit, turn), TurnsToLimit(host));
                     board = next;
                 }
 
                 host.Do("tap resetButton");
-                Assert.Equal(start, host.Board());
-                Assert.Equal(limit, host.TurnsToLimit());
+                Assert.Equal(start, Board(host, out _));
+                Assert.Equal(limit, TurnsToLimit(host));
 
                 // The last allowed turn is the sixth past the three-star limit.
                 int token = Flippables(start).First(i => Press(start, i, cols).Contains("UNSOLVED"));
@@ -125,8 +121,8 @@ namespace Game.Tests
                 {
                     Assert.Equal(turn == limit + 6, host.Do("tap Token " + token + "\nwait 1\nscreen").Contains("GameOverText: Game Over"));
                 }
-                Assert.Equal(start, host.Board());
-                Assert.Equal(limit, host.TurnsToLimit());
+                Assert.Equal(start, Board(host, out _));
+                Assert.Equal(limit, TurnsToLimit(host));
             }
         }
 
@@ -134,10 +130,10 @@ namespace Game.Tests
         public void BackAsksFirstAndSolvingAfterALimitPaysTwoStars()
         {
             string dir = Seeded(0, true, true);
-            using (var host = new Session(dir))
+            using (var host = new HostSession(dir))
             {
-                host.Do("tap ExpertPortal/Button");
-                host.Board();
+                host.Do("wait 3", "tap ExpertPortal/Button");
+                Board(host, out _);
                 Assert.Contains("YesNoDialog/description: Leave this puzzle and go back to the menu?", host.Do("tap backButton\nwait 1\nscreen"));
                 Assert.Contains("Puzzle/resetButton  [tap]", host.Do("tap negativeButton\nwait 1\nscreen"));
                 string menu = host.Do("tap backButton\nwait 1\ntap positiveButton\nwait 1\nscreen");
@@ -145,9 +141,9 @@ namespace Game.Tests
                 Assert.DoesNotContain("Puzzle/", menu);
 
                 host.Do("tap ExpertPortal/Button");
-                string[] board = host.Board();
-                int limit = host.TurnsToLimit();
-                List<int> solution = Solve(board, host.Columns);
+                string[] board = Board(host, out int cols);
+                int limit = TurnsToLimit(host);
+                List<int> solution = Solve(board, cols);
                 // A token twice, as often as it takes to pass the three-star limit but not the next.
                 int extra = Math.Max(2, (limit - solution.Count + 2) / 2 * 2);
                 foreach (int i in Enumerable.Repeat(Flippables(board).First(), extra).Concat(solution))
@@ -201,81 +197,29 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A host driven one command at a time, since each generated board is random.
+        /// The token states and columns once the board takes touches again (the level is built on
+        /// a worker thread, so this waits for it).
         /// </summary>
-        private sealed class Session : IDisposable
+        private static string[] Board(HostSession host, out int cols)
         {
-            private readonly Process m_process;
-
-            public int Columns { get; private set; }
-
-            public Session(string dataDir)
+            for (int i = 0; i < 400; i++)
             {
-                var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
+                string screen = host.Do("screen");
+                List<Match> tokens = Regex.Matches(screen, @"\[tap\] #(\d+) (\w+)").OrderBy(m => int.Parse(m.Groups[1].Value)).ToList();
+                if (tokens.Count > 0 && screen.Contains("Puzzle/resetButton  [tap]") && !screen.Contains("GameOverText"))
                 {
-                    RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-                    WorkingDirectory = AppContext.BaseDirectory,
-                };
-                info.Environment["GAME_DATA_DIR"] = dataDir;
-                info.Environment["LANG"] = info.Environment["LC_ALL"] = "en_US.UTF-8";
-                m_process = Process.Start(info);
-                m_process.BeginErrorReadLine();
-                Do("wait 3");
-            }
-
-            /// <summary>
-            /// Runs the commands, one a line, and returns what they printed.
-            /// </summary>
-            public string Do(string commands)
-            {
-                string output = "";
-                foreach (string command in commands.Split('\n'))
-                {
-                    m_process.StandardInput.WriteLine(command);
-                    for (string line = m_process.StandardOutput.ReadLine(); line != "ok"; line = m_process.StandardOutput.ReadLine())
-                    {
-                        Assert.True(line != null, "host ended");
-                        output += line + "\n";
-                    }
+                    cols = int.Parse(Regex.Match(screen, @"board columns: (\d+)").Groups[1].Value);
+                    return tokens.Select(m => m.Groups[2].Value).ToArray();
                 }
-                return output;
+                Thread.Sleep(50); // the worker thread runs in real time, --fast frames don't wait for it
+                host.Do("wait 0.5");
             }
+            throw new TimeoutException("no board");
+        }
 
-            /// <summary>
-            /// The token states once the board takes touches again (the level is built on a worker
-            /// thread, so this waits for it).
-            /// </summary>
-            public string[] Board()
-            {
-                for (int i = 0; i < 400; i++)
-                {
-                    string screen = Do("screen");
-                    List<Match> tokens = Regex.Matches(screen, @"\[tap\] #(\d+) (\w+)").OrderBy(m => int.Parse(m.Groups[1].Value)).ToList();
-                    if (tokens.Count > 0 && screen.Contains("Puzzle/resetButton  [tap]") && !screen.Contains("GameOverText"))
-                    {
-                        Columns = int.Parse(Regex.Match(screen, @"board columns: (\d+)").Groups[1].Value);
-                        return tokens.Select(m => m.Groups[2].Value).ToArray();
-                    }
-                    Thread.Sleep(50); // the worker thread runs in real time, --fast frames don't wait for it
-                    Do("wait 0.5");
-                }
-                throw new TimeoutException("no board");
-            }
-
-            public int TurnsToLimit()
-            {
-                return int.Parse(Regex.Match(Do("screen"), @"TurnCountText: (\d+)").Groups[1].Value);
-            }
-
-            public void Dispose()
-            {
-                m_process.StandardInput.WriteLine("quit");
-                if (!m_process.WaitForExit(30000))
-                {
-                    m_process.Kill(true);
-                }
-                m_process.Dispose();
-            }
+        private static int TurnsToLimit(HostSession host)
+        {
+            return int.Parse(Regex.Match(host.Do("screen"), @"TurnCountText: (\d+)").Groups[1].Value);
         }
     }
 }

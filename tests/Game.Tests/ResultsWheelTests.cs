@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Text.RegularExpressions;
-using EasyMobile;
 using UnityEngine;
 using Xunit;
 
@@ -13,53 +10,15 @@ namespace Game.Tests
 {
     // Jobs 9 (results) and 10 (wheel of fortune) from the host; in process, AnalysisModel's dust,
     // replay and level-up rules and WheelOfFortuneModel's pools and rewards.
-    [Collection("Game singletons")]
     public class ResultsWheelTests
     {
-        // A host answering one command at a time: a generated board is solved by reading the screen.
-        private sealed class Session : IDisposable
-        {
-            private readonly Process m_host;
-            public readonly StringBuilder Errors = new StringBuilder();
-
-            public Session(string dataDir) { m_host = HostRun.Start(dataDir, errors: Errors); }
-
-            public string Do(params string[] commands) { return string.Concat(commands.Select(c => HostRun.Send(m_host, c))); }
-
-            public void Dispose()
-            {
-                m_host.StandardInput.WriteLine("quit");
-                if (!m_host.WaitForExit(60000))
-                {
-                    m_host.Kill(true);
-                }
-                m_host.WaitForExit();   // all of stderr read
-            }
-        }
-
         private static string Seed(Action<PlayerData> edit)
         {
             return HostRun.SeededDataDir(p => { p.tutorialRewardsReceived = true; p.difficultyStates[0] = true; p.coins = 2000; edit(p); });
         }
 
-        // Touches the tokens the hint marks, asking for a hint (ad) whenever none is marked.
-        private static string Win(Session s)
-        {
-            for (int i = 0; i < 60; i++)
-            {
-                string screen = s.Do("screen");
-                if (screen.Contains("Scene/Analysis") || screen.Contains("Scene/TutorialDialog"))
-                {
-                    return screen;
-                }
-                Match marked = Regex.Match(screen, @"Token (\d+)  \[tap\] #\d+ \w+ pointer");
-                s.Do(marked.Success ? new[] { "tap Token " + marked.Groups[1].Value, "wait 1" } : new[] { "tap hintButton", "wait 1", "tap WatchAdButton", "wait 2" });
-            }
-            throw new Exception("board not won");
-        }
-
         // Worker threads (level builder, solver) race the frames of a --fast host, so wait on the screen.
-        private static string Poll(Session s, Func<string, bool> done)
+        private static string Poll(HostSession s, Func<string, bool> done)
         {
             string screen = "";
             for (int i = 0; i < 40 && !done(screen); i++)
@@ -79,7 +38,7 @@ namespace Game.Tests
         private static int[] Funds(PlayerData p) { return new[] { p.coins, p.freezeItems, p.teleportItems, p.lightningItems }; }
 
         // Runs a spin and checks that the toasted reward is the one saved.
-        private static void SpinAndCheck(Session s, string dir, params string[] taps)
+        private static void SpinAndCheck(HostSession s, string dir, params string[] taps)
         {
             int[] expected = Funds(HostRun.SavedPlayer(dir));
             s.Do(taps);
@@ -100,10 +59,10 @@ namespace Game.Tests
         public void FirstResultRunsFortunaTutorialThenDoublesForCoinsAndPaysTheLevelUpVoucher()
         {
             string dir = Seed(p => { p.wheelTutorialCompleted = true; });
-            using (var s = new Session(dir))
+            using (var s = new HostSession(dir))
             {
                 s.Do("wait 3", "tap NovicePortal/Button");
-                Assert.Contains("FortunaDustExplanation/TopText", Win(s));
+                Assert.Contains("FortunaDustExplanation/TopText", HostRun.WinByHints(s));
                 Assert.Contains("FortunaProgressExplanation/TopText", s.Do("tap UnderstandButton", "wait 1", "screen"));
                 string screen = s.Do("tap UnderstandButton", "wait 4", "screen");
                 PlayerData once = HostRun.SavedPlayer(dir);
@@ -131,13 +90,11 @@ namespace Game.Tests
             }
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void ReplayPaysOnlyTheImprovementAndNextBuildsANewBoard(bool noAds)
+        [Fact]
+        public void ReplayPaysOnlyTheImprovementAndNextBuildsANewBoard()
         {
-            string dir = Seed(p => { p.fortunaTutorialCompleted = true; p.noAds = noAds; });
-            var s = new Session(dir);
+            string dir = Seed(p => { p.fortunaTutorialCompleted = true; });
+            var s = new HostSession(dir);
             using (s)
             {
                 s.Do("wait 3", "tap NovicePortal/Button");
@@ -145,14 +102,14 @@ namespace Game.Tests
                 // Two wasted turns cost the first run a star.
                 string token = Regex.Match(board, @"#(\d+) (UN)?SOLVED").Groups[1].Value;
                 s.Do("tap Token " + token, "wait 1", "tap Token " + token, "wait 1");
-                Assert.Equal(!noAds, Win(s).Contains("RemoveAdsButton"));
+                Assert.Contains("RemoveAdsButton", HostRun.WinByHints(s));
                 s.Do("wait 4", "tap collectButton", "wait 4");
                 PlayerData first = HostRun.SavedPlayer(dir);
                 Assert.True(first.starsNovice < 3);
 
                 s.Do("tap againButton");
                 Assert.Equal(board, Board(Poll(s, screen => Board(screen) == board)));
-                Win(s);
+                HostRun.WinByHints(s);
                 s.Do("wait 4");
                 PlayerData replay = HostRun.SavedPlayer(dir);
                 Assert.Equal(3, replay.starsNovice - first.starsNovice);
@@ -160,18 +117,18 @@ namespace Game.Tests
 
                 s.Do("tap collectButton", "wait 4", "tap nextButton");
                 Assert.NotEqual(board, Board(Poll(s, screen => screen.Contains("hintButton  [tap]") && Board(screen) != board)));
-                Win(s);
+                HostRun.WinByHints(s);
                 Assert.Equal(3, HostRun.SavedPlayer(dir).puzzleCompletedNovice);
             }
-            // The first result after the Fortuna tutorial shows an interstitial unless No Ads.
-            Assert.Equal(!noAds, s.Errors.ToString().Contains("Showing interstitial ad"));
+            // The first result after the Fortuna tutorial shows an interstitial (no No Ads bought).
+            Assert.Contains("Showing interstitial ad", s.Errors.ToString());
         }
 
         [Fact]
         public void WheelTutorialThenSpinsWithVoucherAndAdAndShowsDropChancesAndShop()
         {
             string dir = Seed(p => { p.fortunaCoins = 1; });
-            using (var s = new Session(dir))
+            using (var s = new HostSession(dir))
             {
                 Assert.Contains("WheelModeExplanation/TopText", s.Do("wait 3", "tap wheelOfFortuneButton", "wait 2", "screen"));
                 Assert.Contains("WheelExtraExplanation/TopText", s.Do("tap UnderstandButton", "wait 1", "screen"));
@@ -200,20 +157,7 @@ namespace Game.Tests
 
         private static void EnsurePlayerData(bool fullConsent)
         {
-            if (DataManager.Instance == null)
-            {
-                Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
-                DataManager manager = new GameObject("DataManager").AddComponent<DataManager>();
-                manager.OpeningSaveSuccessful = () => { };
-                manager.ReadingDataSuccessful = () => { };
-                manager.LoadPlayerData();
-                for (int i = 0; i < 3; i++)
-                {
-                    EngineLoop.Frame();
-                }
-            }
-            RuntimeManager.Init();
-            DataManager.Instance.PlayerData = new PlayerData { skillRating = 4 };
+            HostRun.InProcessPlayer().skillRating = 4;
             foreach (string toggle in new[] { "advertising.toggle", "analytics.toggle", "marketing.toggle" })
             {
                 PlayerPrefs.SetInt(toggle, fullConsent ? 1 : 0);

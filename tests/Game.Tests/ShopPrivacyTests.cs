@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using EasyMobile;
@@ -9,7 +8,6 @@ namespace Game.Tests
 {
     // Jobs 11 (shop) and 12 (privacy) from the host; in process, PurchaseManager's store path and
     // the consent that doubles the Fortuna dust.
-    [Collection("Game singletons")]
     public class ShopPrivacyTests : IPurchaseListener
     {
         private string m_result;
@@ -138,25 +136,6 @@ screen"));
             Assert.Contains("\"marketing.toggle\":0", prefs);
         }
 
-        // In process: one DataManager per process, loaded from its own data folder as the game loads it.
-        private static void EnsurePlayerData()
-        {
-            if (DataManager.Instance == null)
-            {
-                Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
-                DataManager manager = new GameObject("DataManager").AddComponent<DataManager>();
-                manager.OpeningSaveSuccessful = () => { };
-                manager.ReadingDataSuccessful = () => { };
-                manager.LoadPlayerData();
-                for (int i = 0; i < 3; i++)
-                {
-                    EngineLoop.Frame();
-                }
-            }
-            RuntimeManager.Init();
-            DataManager.Instance.PlayerData = new PlayerData();
-        }
-
         void IPurchaseListener.OnPurchaseSuccessful()
         {
             m_result = "paid";
@@ -170,7 +149,7 @@ screen"));
         [Fact]
         public void UnpaidStorePurchaseFailsAndGrantsNothing()
         {
-            EnsurePlayerData();
+            HostRun.InProcessPlayer();
             PurchaseManager.Instance.PurchaseItem(EM_IAPConstants.Product_Coins_Huge, this);
             Assert.Equal("failed " + PurchaseMessage.NONE, m_result);
             Assert.Equal(0, DataManager.Instance.PlayerData.coins);
@@ -183,7 +162,7 @@ screen"));
         [InlineData(EM_IAPConstants.Product_No_Ads, 0, 0, 0, true)]
         public void PaidStorePurchaseGrantsItsProduct(string product, int coins, int fortuna, int superFortuna, bool noAds)
         {
-            EnsurePlayerData();
+            HostRun.InProcessPlayer();
             InAppPurchasing.StandInPays = true;
             try
             {
@@ -203,7 +182,7 @@ screen"));
         [InlineData(1, 1, 0, 60)]    // one toggle off is no full consent
         public void FullConsentDoublesTheFortunaDust(int advertising, int analytics, int marketing, int dust)
         {
-            EnsurePlayerData();
+            HostRun.InProcessPlayer();
             DataManager.Instance.PlayerData.skillRating = 4;
             PlayerPrefs.SetInt("advertising.toggle", advertising);
             PlayerPrefs.SetInt("analytics.toggle", analytics);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -121,44 +120,18 @@ namespace Game.Tests
         public void DebugKeyMResetsTheFireworksSoTheirLiveRocketsLaunchAgain()
         {
             // One dust short of level 11, so the won board levels up and the fireworks start.
-            string dir = HostRun.SeededDataDir(p => { Seed(p); p.noAds = true; p.difficultyStates[0] = true; p.xp = 1979; });
-            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --fast")
+            string dir = HostRun.SeededDataDir(p => { Seed(p); p.difficultyStates[0] = true; p.xp = 1979; });
+            using (var host = new HostSession(dir))
             {
-                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory,
-            };
-            info.Environment["GAME_DATA_DIR"] = dir;
-            using (Process host = Process.Start(info))
-            {
-                Func<string, string> run = commands =>
-                {
-                    string output = "";
-                    foreach (string command in commands.Split('\n'))
-                    {
-                        host.StandardInput.WriteLine(command);
-                        for (string line = host.StandardOutput.ReadLine(); line != "ok"; line = host.StandardOutput.ReadLine())
-                        {
-                            output += line ?? throw new Exception("host ended: " + output);
-                            output += "\n";
-                        }
-                    }
-                    return output;
-                };
-                run("wait 3\ntap NovicePortal/Button\nwait 6");
-                // Touch what the hint marks until the board is won.
-                for (int i = 0; i < 30 && !run("screen").Contains("Scene/Analysis"); i++)
-                {
-                    Match marked = Regex.Match(run("screen"), @"Token (\d+)  \[tap\] #\d+ \w+ pointer");
-                    run(marked.Success ? "tap Token " + marked.Groups[1].Value + "\nwait 1" : "tap hintButton\nwait 1\ntap WatchAdButton\nwait 2");
-                }
-                run("wait 3\ntap collectButton");
-                for (int i = 0; i < 100 && !run("wait 0.1\nscreen").Contains("sound FireworkStart"); i++)
+                host.Do("wait 3\ntap NovicePortal/Button\nwait 6");
+                HostRun.WinByHints(host);
+                host.Do("wait 3\ntap collectButton");
+                for (int i = 0; i < 100 && !host.Do("wait 0.1\nscreen").Contains("sound FireworkStart"); i++)
                 {
                 }
                 // Half a second after a launch the rockets are up and the next launch is 1.5 s away.
-                Assert.DoesNotContain("sound FireworkStart", run("wait 0.5\nscreen"));
-                Assert.Contains("sound FireworkStart", run("key M\nscreen"));
-                host.StandardInput.WriteLine("quit");
-                host.WaitForExit();
+                Assert.DoesNotContain("sound FireworkStart", host.Do("wait 0.5\nscreen"));
+                Assert.Contains("sound FireworkStart", host.Do("key M\nscreen"));
             }
         }
     }
