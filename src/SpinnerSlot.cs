@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +9,6 @@ using UnityEngine.UI;
 public class SpinnerSlot : MonoBehaviour
 {
     public Image           RewardImage;
-    public TextMeshProUGUI AmountText;
     public ParticleSystem  RewardFX;
     public ParticleSystem  FortunaFX;
 
@@ -33,26 +31,18 @@ public class SpinnerSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// The three coin rewards share one icon, so the amount text tells them apart.
+    /// The three coin rewards share one icon.
     /// </summary>
     public void SetRewardType(RewardType type)
     {
         rewardType = type;
-        AmountText.text = string.Empty;
 
         switch (type)
         {
             case RewardType.COINS_100:
-                RewardImage.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.REWARD_COINS);
-                AmountText.text = "100";
-                break;
             case RewardType.COINS_200:
-                RewardImage.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.REWARD_COINS);
-                AmountText.text = "200";
-                break;
             case RewardType.COINS_500:
                 RewardImage.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.REWARD_COINS);
-                AmountText.text = "500";
                 break;
             case RewardType.FREEZE:
                 RewardImage.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.REWARD_FREEZE);
