@@ -284,12 +284,7 @@ namespace UnityEngine
                 MonoBehaviour behaviour = component as MonoBehaviour;
                 if (!ReferenceEquals(behaviour, null))
                 {
-                    s_coroutines.RemoveAll(c => ReferenceEquals(c.m_owner, behaviour));
-                    if (behaviour.m_onEnableCalled)
-                    {
-                        behaviour.m_onEnableCalled = false;
-                        Call(behaviour, Get(behaviour).OnDisable);
-                    }
+                    Disable(behaviour);
                 }
             }
             foreach (Transform child in go.transform.m_children.ToArray())
@@ -584,17 +579,23 @@ namespace UnityEngine
             s_objects.Remove(go);
         }
 
+        // The behaviour's coroutines stop, and OnDisable runs if OnEnable had run.
+        private static void Disable(MonoBehaviour behaviour)
+        {
+            s_coroutines.RemoveAll(c => ReferenceEquals(c.m_owner, behaviour));
+            if (behaviour.m_onEnableCalled)
+            {
+                behaviour.m_onEnableCalled = false;
+                Call(behaviour, Get(behaviour).OnDisable);
+            }
+        }
+
         private static void DestroyComponent(Component component)
         {
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (!ReferenceEquals(behaviour, null))
             {
-                s_coroutines.RemoveAll(c => ReferenceEquals(c.m_owner, behaviour));
-                if (behaviour.m_onEnableCalled)
-                {
-                    behaviour.m_onEnableCalled = false;
-                    Call(behaviour, Get(behaviour).OnDisable);
-                }
+                Disable(behaviour);
                 if (behaviour.m_awoken)
                 {
                     Call(behaviour, Get(behaviour).OnDestroy);
