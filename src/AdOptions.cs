@@ -137,8 +137,8 @@ public class AdOptions : TouchComponent, IFadeable {
 	}
 
 	public void CheckAdStatus() {
-		// The watch button stays disabled until a rewarded ad is ready; in the editor it is
-		// treated as ready at once.
+		// The watch button stays disabled until a rewarded ad is ready (in the editor at once),
+		// and while the dialog's controls are off for a fade.
 		WatchAdButton.Disable(true);
 		m_checkingForAdsAvailability = true;
 		WatchAdDescriptionText.text = LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_DESCRIPTION_WATCH_AD_LOADING);
@@ -147,7 +147,9 @@ public class AdOptions : TouchComponent, IFadeable {
 		if (AdManager.Instance.IsRewardedAdReady() || Application.isEditor) {
 			m_checkingForAdsAvailability = false;
 			WatchAdDescriptionText.text = LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_DESCRIPTION_WATCH_AD_READY);
-			WatchAdButton.Enable();
+			if (!IsLocked()) {
+				WatchAdButton.Enable();
+			}
 			WatchAdSpinner.gameObject.SetActive(false);
 		}
 	}

@@ -28,6 +28,7 @@ public class BuyDialog : MonoBehaviour, IFadeable {
     private Action m_buyAction;
     private Action m_cancelAction;
     private Action m_closeAction;
+    private OfferType m_type;
 
     private void Start() {
         InputController.AddTouchableToDictionary(cancelButton);
@@ -50,6 +51,7 @@ public class BuyDialog : MonoBehaviour, IFadeable {
         buyButton.ShowPointer(false);
         m_cancelAction = cancelAction;
         m_buyAction = buyAction;
+        m_type = type;
 
         switch (type) {
             case OfferType.UNLOCK_NOVICE:
@@ -152,6 +154,9 @@ public class BuyDialog : MonoBehaviour, IFadeable {
     }
 
     private void Close(bool buying) {
+        // Disabled at once, so a second tap during the fade-out cannot switch or repeat the action.
+        cancelButton.Disable();
+        buyButton.Disable();
         if (buying) {
             m_closeAction = m_buyAction;
         } else {
@@ -165,7 +170,10 @@ public class BuyDialog : MonoBehaviour, IFadeable {
     }
 
     private void OnFadeInComplete() {
-        cancelButton.Enable();
+        // The novice unlock keeps its cancel button disabled, as SetContent left it.
+        if (m_type != OfferType.UNLOCK_NOVICE) {
+            cancelButton.Enable();
+        }
         buyButton.Enable();
     }
 

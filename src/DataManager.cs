@@ -66,6 +66,7 @@ public class DataManager : MonoBehaviour
     private SavedGame m_savedGame;
     private byte[] m_playerDataAsBytes;
     private bool m_saving;
+    private TimeSpan m_loadedTimePlayed;
 
     //##############################################################################################################
     //# MONOBEHAVIOUR SECTION
@@ -176,8 +177,7 @@ public class DataManager : MonoBehaviour
             SaveToLocal();
             if (!Application.isEditor)
             {
-                // On device m_saving is cleared only when the cloud write succeeds, so a failed
-                // write blocks every later save.
+                // On device m_saving is cleared when the cloud write answers, success or error.
                 SaveToCloud();
             }
         }
@@ -267,6 +267,8 @@ public class DataManager : MonoBehaviour
             {
                 Debug.Log("AB: could not load player data because: " + e);
                 Crashlytics.RecordCustomException("Local Load Failed", e.ToString(), e.StackTrace);
+                // Unreadable data starts over as a new player rather than leaving none.
+                PlayerData = new PlayerData();
             }
         }
     }
@@ -329,6 +331,7 @@ public class DataManager : MonoBehaviour
             }
             else
             {
+                m_loadedTimePlayed = m_savedGame.TotalTimePlayed;
                 OpeningSaveSuccessful();
                 ReadSavedGame(m_savedGame);
             }
@@ -336,18 +339,30 @@ public class DataManager : MonoBehaviour
         else
         {
             Debug.Log("AB: could not open save game with error: " + error);
+            // A load goes on from the local file; a reopen for a write ends that save.
+            if (m_initializing)
+            {
+                m_initializing = false;
+                LoadFromLocal();
+                ReadingDataSuccessful();
+            }
+            else
+            {
+                m_saving = false;
+            }
         }
     }
 
     private void WriteSavedGame(SavedGame savedGame, byte[] data)
     {
-        // A closed save is reopened first, and the write is then done from OpenSavedGameCallback.
-        if (savedGame.IsOpen)
+        // A closed save, or none after a failed open, is reopened first, and the write is then
+        // done from OpenSavedGameCallback.
+        if (savedGame != null && savedGame.IsOpen)
         {
             SavedGameInfoUpdate.Builder builder = new SavedGameInfoUpdate.Builder();
-            // Play time is Time.time since app start, which is what the conflict function
-            // compares.
-            builder = builder.WithUpdatedPlayedTime(TimeSpan.FromSeconds(Time.time));
+            // Play time is the loaded save's total plus Time.time since app start, which is what
+            // the conflict function compares.
+            builder = builder.WithUpdatedPlayedTime(m_loadedTimePlayed + TimeSpan.FromSeconds(Time.time));
             SavedGameInfoUpdate updatedMetadata = builder.Build();
 
             GameServices.SavedGames.WriteSavedGameData(savedGame, data, updatedMetadata, (updatedSavedGame, error) =>
@@ -366,6 +381,13 @@ public class DataManager : MonoBehaviour
                 else
                 {
                     Debug.Log("AB: Writing saved game data failed with error: " + error);
+                    // A failed first write still ends the load, with the fresh data already set.
+                    if (m_initializing)
+                    {
+                        m_initializing = false;
+                        ReadingDataSuccessful();
+                    }
+                    m_saving = false;
                 }
             });
         }
@@ -399,6 +421,10 @@ public class DataManager : MonoBehaviour
                 else
                 {
                     Debug.Log("AB: Reading saved game data failed with error: " + error);
+                    // As with unreadable cloud data, the load goes on from the local file.
+                    m_initializing = false;
+                    LoadFromLocal();
+                    ReadingDataSuccessful();
                 }
             });
         }

@@ -116,24 +116,19 @@ public class GameController
         // after a successful init does nothing, so the login screen is not shown twice.
         if (!RuntimeManager.IsInitialized())
         {
-            // On first launch all three consent flags default to on and consent is marked as
-            // given. The consent dialog built in BuildConsentDialog is never shown on this path.
+            // On first launch the consent dialog asks first; ConsentCompleteHandler stores the
+            // choices, marks consent as given and calls Initialize again.
             if (PlayerPrefs.GetInt("consentGiven") == 0)
             {
-                PlayerPrefs.SetInt("advertising.toggle", 1);
-                PlayerPrefs.SetInt("analytics.toggle", 1);
-                PlayerPrefs.SetInt("marketing.toggle", 1);
-                PlayerPrefs.SetInt("consentGiven", 1);
-                
-                // RuntimeManager.Init must come before SetupGameArchitecture, because the
-                // controllers created there may rely on the runtime. The login controller only
-                // exists after the setup, so Show has to come last.
-                EasyMobile.RuntimeManager.Init();
-                SetupGameArchitecture();
-                m_loginController.Show();
+                BuildConsentDialog();
+                m_consentDialog.Completed += ConsentCompleteHandler;
+                m_consentDialog.Show(false);
             }
             else
             {
+                // RuntimeManager.Init must come before SetupGameArchitecture, because the
+                // controllers created there may rely on the runtime. The login controller only
+                // exists after the setup, so Show has to come last.
                 EasyMobile.RuntimeManager.Init();
                 SetupGameArchitecture();
                 m_loginController.Show();

@@ -67,9 +67,8 @@ public class InputController : MonoBehaviour
                     {
                         m_touchableCache = GetTouchableFromDictionary(m_hitResults[0].collider.gameObject.GetInstanceID());
                         
-                        // An ended touch is dispatched only when it lands on a registered
-                        // touchable. Releasing over empty space leaves m_lastTouchable set until
-                        // the next matching end.
+                        // An ended touch on a registered touchable is dispatched here; a release
+                        // anywhere else ends the touch outside below.
                         if (m_touchableCache != null && m_lastTouchable != null)
                         {
                             if(showDebug)
@@ -92,6 +91,12 @@ public class InputController : MonoBehaviour
                                 m_lastTouchable = null;
                             }
                         }
+                    }
+
+                    if (m_lastTouchable != null)
+                    {
+                        m_lastTouchable.OnTouchEndedOutside();
+                        m_lastTouchable = null;
                     }
                 }
             }

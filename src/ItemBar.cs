@@ -153,12 +153,12 @@ public class ItemBar : MonoBehaviour
     {
         try
         {
-            // TryGetValue never throws KeyNotFoundException; a missing key sets the cache to null
-            // and the next call throws a null reference instead, which this catch does not handle.
+            // A missing key, or no dictionary before Show, leaves the cache null, and the warning
+            // below is logged.
             m_itemButtonDictionary.TryGetValue(item, out m_itemButtonCache);
             m_itemButtonCache.Highlight(highlight, showPointer);
         }
-        catch (KeyNotFoundException e)
+        catch (System.NullReferenceException e)
         {
             Debug.LogWarning(e);
             Debug.LogWarning("Item button of type " + item + " could not be found (Did you forget to add the ItemButton to the ItemBar?)");
@@ -176,7 +176,7 @@ public class ItemBar : MonoBehaviour
             m_itemButtonDictionary.TryGetValue(ItemType.LIGHTNING, out m_itemButtonCache);
             m_itemButtonCache.Highlight(false, false);
         }
-        catch (KeyNotFoundException e)
+        catch (System.NullReferenceException e)
         {
             Debug.LogWarning(e);
         }
@@ -193,7 +193,7 @@ public class ItemBar : MonoBehaviour
             m_itemButtonCache.Select();
             m_previouslySelectedItemButton = m_itemButtonCache;
         }
-        catch (KeyNotFoundException e)
+        catch (System.NullReferenceException e)
         {
             Debug.LogWarning(e);
             Debug.LogWarning("Item button of type " + item + " could not be found (Did you forget to add the ItemButton to the ItemBar?)");

@@ -176,7 +176,6 @@ public class LevelGeneratorUtil
     {
         m_satisfyingLevelLayoutCreated = false;
         m_satisfyingSolutionFound      = false;
-        m_chosenTokens.Shuffle();
         m_clickedIndices.Clear();
 
         // Both flags must be true to stop; a layout that cannot be rebalanced skips the solve step
@@ -191,9 +190,10 @@ public class LevelGeneratorUtil
                     m_chosenTokens[i].SetTokenState(TokenState.SOLVED);
                 }
 
-                // Scrambling flips the first m_requiredSteps chosen tokens from the solved state,
-                // so the board is at most that many moves away; requires m_requiredSteps <=
-                // m_chosenTokens.Count or indexing throws.
+                // Scrambling flips the first m_requiredSteps chosen tokens, shuffled, from the
+                // solved state, so the board is at most that many moves away; requires
+                // m_requiredSteps <= m_chosenTokens.Count or indexing throws.
+                m_chosenTokens.Shuffle();
                 for (int i = 0; i < m_requiredSteps; ++i)
                 {
                     m_chosenTokens[i].SilentFlip();

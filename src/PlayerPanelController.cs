@@ -130,7 +130,7 @@ public class PlayerPanelController : IPurchaseListener
     public void OnAddButtonTouched(OfferType offerType)
     {
         m_playerPanelView.DisableAllControls();
-        m_shopController.Show(new System.Action(m_playerPanelView.EnableAllControls), offerType, true);
+        m_shopController.Show(new System.Action(UpdatePlayerPanel), offerType, true);
     }
 
     public void OnPrivacyTouched()
@@ -143,9 +143,7 @@ public class PlayerPanelController : IPurchaseListener
         m_consentDialog.FindToggleWithId("marketing.toggle").IsOn = PlayerPrefs.GetInt("marketing.toggle") == 1;
 
         m_consentDialog.Show(true);
-        // Handlers are added on every open and each removes itself when it runs; Completed and
-        // Dismissed each remove only their own handler, so the other one stays attached and
-        // another copy is added on the next open.
+        // Handlers are added on every open, and whichever answer comes removes both.
         m_consentDialog.Completed += ConsentCompleteHandler;
         m_consentDialog.Dismissed += ConsentDismissHandler;
     }
@@ -158,6 +156,7 @@ public class PlayerPanelController : IPurchaseListener
         m_consentDialog.FindToggleWithId("marketing.toggle").IsOn = m_marketing;
 
         m_consentDialog.Dismissed -= ConsentDismissHandler;
+        m_consentDialog.Completed -= ConsentCompleteHandler;
         m_playerPanelView.EnableAllControls();
     }
 
@@ -194,6 +193,7 @@ public class PlayerPanelController : IPurchaseListener
         PlayerPrefs.SetInt("marketing.toggle", m_marketing ? 1 : 0);
 
         m_consentDialog.Completed -= ConsentCompleteHandler;
+        m_consentDialog.Dismissed -= ConsentDismissHandler;
 
         // The message depends on whether all consent is now given; both paths re-enable the panel
         // controls only when the player presses OK.

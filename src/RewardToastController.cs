@@ -34,12 +34,23 @@ public class RewardToastController
         // An empty queue shows nothing and keeps the current cache.
         if (rewards.Count > 0)
         {
-            // The caller's queue becomes the live queue, so later changes to it by the caller
-            // change what is shown.
-            m_rewardsQueueCache = rewards;
+            if (m_rewardsQueueCache.Count > 0)
+            {
+                // A toast is playing: the rewards wait behind it, and its completion shows them.
+                while (rewards != m_rewardsQueueCache && rewards.Count > 0)
+                {
+                    m_rewardsQueueCache.Enqueue(rewards.Dequeue());
+                }
+            }
+            else
+            {
+                // The caller's queue becomes the live queue, so later changes to it by the caller
+                // change what is shown.
+                m_rewardsQueueCache = rewards;
 
-            m_rewardToast.ToastComplete += OnToastComplete;
-            m_rewardToast.Show(m_rewardsQueueCache.Peek());
+                m_rewardToast.ToastComplete += OnToastComplete;
+                m_rewardToast.Show(m_rewardsQueueCache.Peek());
+            }
         }
     }
 

@@ -177,6 +177,10 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
         // Opening always selects the first category; a requested target is scrolled to after the
         // slide-in.
         m_currentIndex = 0;
+        if (m_activeButton != null)
+        {
+            m_activeButton.Deselect();
+        }
         m_activeButton = categoryButtons[m_currentIndex];
         m_activeButton.Select();
 

@@ -330,8 +330,8 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
     }
 
     /// <summary>
-    /// Shuffles the whole pool and takes the first item. Each item's chance is its share of the 100
-    /// entries, for example 60 of 100 for COINS_100 on the normal wheel.
+    /// Shuffles the whole pool and takes the first item. Each item's chance is its share of the 1000
+    /// entries, for example 600 of 1000 for COINS_100 on the normal wheel.
     /// </summary>
     private RewardType GetNextRandomReward()
     {

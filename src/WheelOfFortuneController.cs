@@ -33,8 +33,7 @@ public class WheelOfFortuneController
                            + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_TELEPORT_ITEM) + ": " + string.Format("{0:0.00}", 5f) + "%\n"
                            + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_LIGHTNING_ITEM) + ": " + string.Format("{0:0.00}", 3f) + "%\n";
         
-        // Super weights: 6.7 and 6.6 are shown, but the pool cuts them to 6 each. The three items
-        // therefore hold 18 of 98 entries, not 20 of 100.
+        // Super weights: the three items hold 6.7, 6.7 and 6.6 percent of the pool.
         m_dropTableSuperFortuna = I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.TITLE_SUPER_FORTUNA_DROPCHANCE)
                                 + "100 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 0f) + "%\n"
                                 + "200 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 60f) + "%\n"

@@ -12,8 +12,7 @@ public class WheelOfFortuneModel
     private List<RewardType> m_rewardPool = new List<RewardType>();
     private List<RewardType> m_rewardPoolSuper = new List<RewardType>();
     /// <summary>
-    /// The weights add up to 100 for the normal wheel, one entry per percent. COINS_100 also uses
-    /// this constant as its payout of 100 coins.
+    /// The weights add up to 100 percent. COINS_100 uses this constant as its payout of 100 coins.
     /// </summary>
     private const int REWARD_POOL_SIZE = 100;
     private bool m_tutorialsLoaded = false;
@@ -140,8 +139,8 @@ public class WheelOfFortuneModel
     }
 
     /// <summary>
-    /// Builds a pool with one entry per whole percent. The int cast drops fractions, so 6.7 gives 6
-    /// entries, and the super pool ends up with 98 entries.
+    /// Builds a pool with one entry per tenth of a percent, so 6.7 gives 67 entries and each pool
+    /// holds 1000.
     /// </summary>
     private void CreateRewardPools(WheelMode mode, List<RewardType> rewardList)
     {
@@ -175,32 +174,32 @@ public class WheelOfFortuneModel
 
         rewardList.Clear();
 
-        for (int i = 0; i < (int)coins100; i++)
+        for (int i = 0; i < Mathf.RoundToInt(coins100 * 10); i++)
         {
             rewardList.Add(RewardType.COINS_100);
         }
 
-        for (int i = 0; i < (int)coins200; i++)
+        for (int i = 0; i < Mathf.RoundToInt(coins200 * 10); i++)
         {
             rewardList.Add(RewardType.COINS_200);
         }
 
-        for (int i = 0; i < (int)coins500; i++)
+        for (int i = 0; i < Mathf.RoundToInt(coins500 * 10); i++)
         {
             rewardList.Add(RewardType.COINS_500);
         }
 
-        for (int i = 0; i < (int)teleport; i++)
+        for (int i = 0; i < Mathf.RoundToInt(teleport * 10); i++)
         {
             rewardList.Add(RewardType.TELEPORT);
         }
 
-        for (int i = 0; i < (int)freeze; i++)
+        for (int i = 0; i < Mathf.RoundToInt(freeze * 10); i++)
         {
             rewardList.Add(RewardType.FREEZE);
         }
 
-        for (int i = 0; i < (int)lightning; i++)
+        for (int i = 0; i < Mathf.RoundToInt(lightning * 10); i++)
         {
             rewardList.Add(RewardType.LIGHTNING);
         }

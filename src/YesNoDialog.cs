@@ -95,6 +95,9 @@ public class YesNoDialog : MonoBehaviour, IFadeable
     /// </summary>
     void Close(bool positiveAction)
     {
+        // Disabled at once, so a second tap during the fade-out cannot switch or repeat the action.
+        negativeButton.Disable(true);
+        positiveButton.Disable(true);
         if (positiveAction)
         {
             m_closeAction = m_positiveAction;

@@ -234,6 +234,11 @@ namespace UnityEngine
             return (float)Math.Round(f);
         }
 
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f);
+        }
+
         public static float Abs(float f)
         {
             return Math.Abs(f);

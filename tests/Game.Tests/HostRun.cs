@@ -28,7 +28,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A data folder holding a returning player's saved game, as the game itself saves it.
+        /// A data folder holding a returning player's saved game, as the game itself saves it, and
+        /// the full consent the player gave at the first launch.
         /// </summary>
         public static string SeededDataDir(Action<PlayerData> edit)
         {
@@ -37,6 +38,7 @@ namespace Game.Tests
             var dir = NewDataDir();
             Directory.CreateDirectory(Path.Combine(dir, "SavedGames"));
             File.WriteAllText(Path.Combine(dir, "SavedGames", "My_Saved_Game.dat"), JsonUtility.ToJson(data));
+            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"consentGiven\":1,\"advertising.toggle\":1,\"analytics.toggle\":1,\"marketing.toggle\":1}");
             return dir;
         }
 

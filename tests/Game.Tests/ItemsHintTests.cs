@@ -196,7 +196,8 @@ namespace Game.Tests
                         {
                             continue;
                         }
-                        b.Do("tap positiveButton");   // rewind
+                        // Rewind; the second tap comes during the fade-out and changes nothing.
+                        b.Do("tap positiveButton", "tap negativeButton");
                         b.Ready();
                         Assert.Equal(before, b.Tokens());
                         Assert.Equal(items, ItemCounts(b.Screen()));

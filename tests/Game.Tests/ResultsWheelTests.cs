@@ -71,7 +71,10 @@ namespace Game.Tests
                 Assert.Contains("Analysis/xpCount: Fortuna dust: " + (once.xp - 1650), screen);
                 Assert.Contains("doubleButton  [tap]", screen);
 
-                screen = s.Do("tap doubleButton", "wait 1", "tap BuyButtonCoins", "wait 5", "screen");
+                // Two debug toasts still play when the level-up voucher comes; it waits its turn.
+                screen = s.Do("tap doubleButton", "wait 1", "tap BuyButtonCoins", "key Alpha1", "key Alpha4", "wait 4", "screen");
+                Assert.Contains("RewardToast/Description: 1 Freeze", screen);
+                screen = s.Do("wait 1", "screen");
                 PlayerData twice = HostRun.SavedPlayer(dir);
                 Assert.Equal(2 * (once.xp - 1650), twice.xp - 1650);
                 Assert.Equal(1850, twice.coins);
@@ -195,9 +198,9 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("m_rewardPool", new[] { 60, 20, 8, 4, 5, 3 })]
-        [InlineData("m_rewardPoolSuper", new[] { 0, 60, 20, 6, 6, 6 })]
-        public void WheelPoolsHoldOneEntryPerWholePercentOfTheDropChances(string pool, int[] counts)
+        [InlineData("m_rewardPool", new[] { 600, 200, 80, 40, 50, 30 })]
+        [InlineData("m_rewardPoolSuper", new[] { 0, 600, 200, 67, 67, 66 })]
+        public void WheelPoolsHoldOneEntryPerTenthOfAPercentOfTheShownDropChances(string pool, int[] counts)
         {
             var entries = (List<RewardType>)typeof(WheelOfFortuneModel).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new WheelOfFortuneModel());
             RewardType[] order = { RewardType.COINS_100, RewardType.COINS_200, RewardType.COINS_500, RewardType.FREEZE, RewardType.TELEPORT, RewardType.LIGHTNING };

@@ -119,7 +119,7 @@ wait 1
 screen"));
             Assert.Equal(4, screens.Length);
 
-            // A new player's stored choices are full consent: all toggles on, no badge.
+            // The stored choices of a player who gave full consent: all toggles on, no badge.
             Assert.Contains("consent toggle marketing.toggle: Marketing = 1", screens[0]);
             Assert.DoesNotContain("PrivacyNotificationText", screens[0]);
             Assert.Contains("With your full consent you get double Fortuna dust.", screens[1]);

@@ -23,8 +23,14 @@ namespace Game.Tests
         public void NewPlayerSignsInStartsTheTutorialAndResumesItAfterARestart()
         {
             string dir = HostRun.NewDataDir();
-            string first = HostRun.Run(dir, "wait 0.0167\nscreen\nwait 3\nscreen\ntap Token 4\nwait 6");
-            Assert.Matches("(?s)Login/StatusText: Signing in\\.\\.\\..*questText: Touch the marked tokens", first);
+            // The first launch asks for consent before anything else, and stores only the answer.
+            string[] chunks = HostRun.Run(dir, "wait 1\nscreen\nconsent accept analytics.toggle=1\nwait 3\nscreen\ntap Token 4\nwait 6").Split("ok\n");
+            Assert.Contains("consent toggle analytics.toggle: Analytics = 0", chunks[1]);
+            Assert.DoesNotContain("Login/", chunks[1]);
+            Assert.Contains("questText: Touch the marked tokens", chunks[4]);
+            string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+            Assert.Contains("\"advertising.toggle\":0", prefs);
+            Assert.Contains("\"analytics.toggle\":1", prefs);
 
             // The tutorial saves at each new board, to the saved game and to the local file.
             PlayerData local = UnityEngine.JsonUtility.FromJson<PlayerData>(File.ReadAllText(Path.Combine(dir, GameConstants.FILE_NAME_PLAYER_DATA)));
@@ -48,6 +54,7 @@ namespace Game.Tests
                 p.starsNovice = 130;
                 p.difficultyStates = new[] { true, true, false, false, false };
             });
+            File.WriteAllText(Path.Combine(dir, "SavedGames", "My_Saved_Game.time"), "1000");
             // Mute both, refuse marketing, unlock Master for 3000 coins (that purchase saves).
             HostRun.Run(dir, "wait 3\ntap musicButton\ntap soundButton\ntap privacyButton\nconsent accept marketing.toggle=0\nwait 1\n" +
                 "tap positiveButton\nwait 1\ntap MasterPortal/Button\nwait 1\ntap buyButton\nwait 2");
@@ -66,6 +73,35 @@ namespace Game.Tests
             PlayerData saved = HostRun.SavedPlayer(dir);
             Assert.True(saved.backgroundMusicMuted && saved.soundsMuted && saved.tutorialPuzzleCompleted && saved.difficultyStates[2]);
             Assert.Equal(new[] { 1250, 7, 2, 1, 130 }, new[] { saved.coins, saved.freezeItems, saved.fortunaCoins, saved.superFortunaCoins, saved.starsNovice });
+            // The saved game's play time adds each run's time to what was loaded.
+            Assert.True(double.Parse(File.ReadAllText(Path.Combine(dir, "SavedGames", "My_Saved_Game.time")), System.Globalization.CultureInfo.InvariantCulture) > 1000);
+        }
+
+        [Fact]
+        public void LoadAndSavesGoOnWhenTheSavedGameFails()
+        {
+            // The saved game cannot be opened: the local file is loaded.
+            string dir = HostRun.SeededDataDir(Seed);
+            string savedGames = Path.Combine(dir, "SavedGames");
+            File.Move(Path.Combine(savedGames, "My_Saved_Game.dat"), Path.Combine(dir, GameConstants.FILE_NAME_PLAYER_DATA));
+            Directory.Delete(savedGames);
+            File.WriteAllText(savedGames, "");
+            Assert.Contains("NovicePortal/Button", HostRun.Run(dir, "wait 3\nscreen"));
+
+            // Saved game and local file do not parse: a new player starts the tutorial.
+            dir = HostRun.SeededDataDir(Seed);
+            File.WriteAllText(Path.Combine(dir, "SavedGames", "My_Saved_Game.dat"), "{");
+            File.WriteAllText(Path.Combine(dir, GameConstants.FILE_NAME_PLAYER_DATA), "{");
+            Assert.Contains("questText: Touch the marked tokens", HostRun.Run(dir, "wait 3\nscreen"));
+
+            // Every write of the saved game fails: the saves after the first still reach the local file.
+            dir = HostRun.SeededDataDir(p => { Seed(p); p.coins = 5000; p.difficultyStates = new[] { true, true, false, false, false }; });
+            Directory.CreateDirectory(Path.Combine(dir, "SavedGames", "My_Saved_Game.time"));
+            HostRun.Run(dir, "wait 3\ntap MasterPortal/Button\nwait 1\ntap buyButton\nwait 2\ntap shopButton\nwait 2\n" +
+                "tap FreezeTab\nwait 2\ntap FreezeOffer3/buyButton\nwait 1\ntap BuyDialog/buyButton\nwait 2");
+            PlayerData local = UnityEngine.JsonUtility.FromJson<PlayerData>(File.ReadAllText(Path.Combine(dir, GameConstants.FILE_NAME_PLAYER_DATA)));
+            Assert.True(local.difficultyStates[2]);
+            Assert.Equal(3, local.freezeItems);
         }
 
         [Fact]

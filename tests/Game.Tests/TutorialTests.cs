@@ -47,6 +47,8 @@ namespace Game.Tests
             string dir = HostRun.NewDataDir();
             var errors = new StringBuilder();
             var host = HostRun.Start(dir, errors: errors);
+            HostRun.Send(host, "wait 0.1");
+            HostRun.Send(host, "consent accept");
             string screen = Tap(host, null, "#4 UNSOLVED pointer");
             Assert.Contains("questText: Touch the marked tokens.", screen);
             // A token without the arrow changes nothing.
@@ -104,13 +106,17 @@ namespace Game.Tests
             string dir = HostRun.SeededDataDir(p => { p.tutorialPlayerPanelCompleted = false; });
             var errors = new StringBuilder();
             var host = HostRun.Start(dir, errors: errors);
-            Assert.Contains("TopText: Unlock a difficulty with coins.", Tap(host, null, "UnlockExplanation/UnderstandButton  [tap]"));
+            string screen = Tap(host, null, "UnlockExplanation/UnderstandButton  [tap]");
+            Assert.Contains("TopText: Unlock a difficulty with coins.", screen);
             PlayerData saved = HostRun.SavedPlayer(dir);
             Assert.Equal(new[] { 1000, 3, 3, 3 }, new[] { saved.coins, saved.freezeItems, saved.teleportItems, saved.lightningItems });
             Tap(host, "UnderstandButton", "DifficultyExplanation/UnderstandButton  [tap]");
             Tap(host, "UnderstandButton", "UpgradeExplanation/UnderstandButton  [tap]");
             Assert.Contains("NovicePortal/PortalText: Unlock", Tap(host, "UnderstandButton", "NovicePortal/Button  [tap]"));
-            Assert.Contains("BuyDialog/priceCoins: Price: 1000", Tap(host, "NovicePortal/Button", "BuyDialog/buyButton  [tap]"));
+            screen = Tap(host, "NovicePortal/Button", "BuyDialog/buyButton  [tap]");
+            Assert.Contains("BuyDialog/priceCoins: Price: 1000", screen);
+            // The novice unlock cannot be declined.
+            Assert.Contains("BuyDialog/cancelButton  [locked]", screen);
             Tap(host, "buyButton", "NovicePortal/PortalText: Start");
             Quit(host, errors);
 
@@ -120,7 +126,7 @@ namespace Game.Tests
             saved = HostRun.SavedPlayer(dir);
             Assert.Equal(new[] { 0, 3 }, new[] { saved.coins, saved.freezeItems });
             Assert.True(saved.difficultyStates[0]);
-            string screen = Tap(host, "NovicePortal/Button", "Puzzle/resetButton  [tap]");
+            screen = Tap(host, "NovicePortal/Button", "Puzzle/resetButton  [tap]");
             Assert.Contains("freezeItemCount: x03", screen);
             Assert.Contains("board columns:", screen);
             Assert.True(HostRun.SavedPlayer(dir).tutorialPlayerPanelCompleted);
