@@ -106,17 +106,16 @@ namespace Game.Tests
             string dir = HostRun.SeededDataDir(p => { p.tutorialPlayerPanelCompleted = false; });
             var errors = new StringBuilder();
             var host = HostRun.Start(dir, errors: errors);
-            string screen = Tap(host, null, "UnlockExplanation/UnderstandButton  [tap]");
-            Assert.Contains("TopText: Unlock a difficulty with coins.", screen);
+            Assert.Contains("TopText: Unlock a difficulty with coins.", Tap(host, null, "UnlockExplanation/UnderstandButton  [tap]"));
             PlayerData saved = HostRun.SavedPlayer(dir);
             Assert.Equal(new[] { 1000, 3, 3, 3 }, new[] { saved.coins, saved.freezeItems, saved.teleportItems, saved.lightningItems });
             Tap(host, "UnderstandButton", "DifficultyExplanation/UnderstandButton  [tap]");
             Tap(host, "UnderstandButton", "UpgradeExplanation/UnderstandButton  [tap]");
             Assert.Contains("NovicePortal/PortalText: Unlock", Tap(host, "UnderstandButton", "NovicePortal/Button  [tap]"));
-            screen = Tap(host, "NovicePortal/Button", "BuyDialog/buyButton  [tap]");
-            Assert.Contains("BuyDialog/priceCoins: Price: 1000", screen);
+            string buyDialog = Tap(host, "NovicePortal/Button", "BuyDialog/buyButton  [tap]");
+            Assert.Contains("BuyDialog/priceCoins: Price: 1000", buyDialog);
             // The novice unlock cannot be declined.
-            Assert.Contains("BuyDialog/cancelButton  [locked]", screen);
+            Assert.Contains("BuyDialog/cancelButton  [locked]", buyDialog);
             Tap(host, "buyButton", "NovicePortal/PortalText: Start");
             Quit(host, errors);
 
@@ -126,7 +125,7 @@ namespace Game.Tests
             saved = HostRun.SavedPlayer(dir);
             Assert.Equal(new[] { 0, 3 }, new[] { saved.coins, saved.freezeItems });
             Assert.True(saved.difficultyStates[0]);
-            screen = Tap(host, "NovicePortal/Button", "Puzzle/resetButton  [tap]");
+            string screen = Tap(host, "NovicePortal/Button", "Puzzle/resetButton  [tap]");
             Assert.Contains("freezeItemCount: x03", screen);
             Assert.Contains("board columns:", screen);
             Assert.True(HostRun.SavedPlayer(dir).tutorialPlayerPanelCompleted);
