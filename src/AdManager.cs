@@ -33,7 +33,7 @@ public class AdManager
     /// <summary>
     /// Runs when the interstitial has closed, or at once when no interstitial is due.
     /// </summary>
-    public System.Action InterstatialAction;
+    public System.Action InterstitialAction;
 
     /// <summary>
     /// Runs when a rewarded ad was watched to the end.
@@ -76,7 +76,7 @@ public class AdManager
         }
         else
         {
-            RunAction(InterstatialAction);
+            RunAction(InterstitialAction);
         }
     }
 
@@ -100,7 +100,7 @@ public class AdManager
 
     private void OnInterstitialAdCompleted(InterstitialAdNetwork network, AdPlacement placement)
     {
-        RunAction(InterstatialAction);
+        RunAction(InterstitialAction);
     }
 
     private void OnRewardedAdCompleted(RewardedAdNetwork network, AdPlacement placement)

@@ -68,7 +68,7 @@ public class Analysis : MonoBehaviour {
 	private float m_xpBarDisplayedCurrentXP;
 	private int m_starLevel;
 	private int m_xpAtAnimationStart;
-	private bool m_progessAudioStarted;
+	private bool m_progressAudioStarted;
 	private bool m_animatingRewardFill;
 	//Buttons
 	private RectTransform m_wheelButtonRectTransform;
@@ -179,7 +179,7 @@ public class Analysis : MonoBehaviour {
 		collectButtonsWrapper.gameObject.SetActive(true);
 		controllButtonsWrapper.gameObject.SetActive(false);
 
-		m_progessAudioStarted = false;
+		m_progressAudioStarted = false;
 		m_rewardAnimationCompleteName = "OnRewardAnimationComplete";
 		m_showStarExplosionName = "ShowStarExplosion";
 
@@ -457,9 +457,9 @@ public class Analysis : MonoBehaviour {
 	}
 
 	private void OnRewardAnimationCallback(float value) {
-		if (!m_progessAudioStarted) {
+		if (!m_progressAudioStarted) {
 			AudioManager.instance.Play("ProgressTicks");
-			m_progessAudioStarted = true;
+			m_progressAudioStarted = true;
 		}
 		
 		// Label counts totalCollectedXP down to zero as value falls.

@@ -33,7 +33,7 @@ public class AnalysisController : IPurchaseListener {
 		m_analysisModel = model;
 	}
 
-	public void SetRewardDialogController(RewardToastController controller) {
+	public void SetRewardToastController(RewardToastController controller) {
 		m_rewardController = controller;
 	}
 
@@ -59,8 +59,8 @@ public class AnalysisController : IPurchaseListener {
 		} else {
 			//Show Interstital
 			if(!DataManager.Instance.PlayerData.noAds) {
-				// The view appears only once the ad calls back through InterstatialAction.
-				AdManager.Instance.InterstatialAction = m_analysisView.Show;
+				// The view appears only once the ad calls back through InterstitialAction.
+				AdManager.Instance.InterstitialAction = m_analysisView.Show;
 				AdManager.Instance.ShowInterstitial();
 			} else {
 				m_analysisView.Show();

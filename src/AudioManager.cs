@@ -61,8 +61,8 @@ public class AudioManager : MonoBehaviour
 	{
 		backgroundMusic.source.mute = DataManager.Instance.PlayerData.backgroundMusicMuted;
 		
-		int lenght = sounds.Length;
-		for (int i = 0; i < lenght; i++)
+		int soundCount = sounds.Length;
+		for (int i = 0; i < soundCount; i++)
 		{
 			sounds[i].source.mute = DataManager.Instance.PlayerData.soundsMuted;
 		}

@@ -37,7 +37,7 @@ public class GameController
     private AnalysisController      m_analysisController;
     private AnalysisModel           m_analysisModel;
     private RewardToast             m_rewardToast;
-    private RewardToastController   m_rewardDialogController;
+    private RewardToastController   m_rewardToastController;
 
     private WheelOfFortune               m_wheelOfFortune;
     private WheelOfFortuneController     m_wheelOfFortuneController;
@@ -77,34 +77,34 @@ public class GameController
 
     /// <summary>
     /// This must run only after Initialize has built the architecture. Before that,
-    /// m_rewardDialogController is null and any key from 1 to 8 throws.
+    /// m_rewardToastController is null and any key from 1 to 8 throws.
     /// </summary>
     public void Update()
     {
         // DEBUG
         if(Input.GetKeyDown(KeyCode.Alpha1))
-            m_rewardDialogController.ShowSingle(RewardType.COINS_100);
+            m_rewardToastController.ShowSingle(RewardType.COINS_100);
 
         if(Input.GetKeyDown(KeyCode.Alpha2))
-            m_rewardDialogController.ShowSingle(RewardType.COINS_200);
+            m_rewardToastController.ShowSingle(RewardType.COINS_200);
 
         if(Input.GetKeyDown(KeyCode.Alpha3))
-            m_rewardDialogController.ShowSingle(RewardType.COINS_500);
+            m_rewardToastController.ShowSingle(RewardType.COINS_500);
 
         if (Input.GetKeyDown(KeyCode.Alpha4))
-            m_rewardDialogController.ShowSingle(RewardType.FREEZE);
+            m_rewardToastController.ShowSingle(RewardType.FREEZE);
 
         if (Input.GetKeyDown(KeyCode.Alpha5))
-            m_rewardDialogController.ShowSingle(RewardType.TELEPORT);
+            m_rewardToastController.ShowSingle(RewardType.TELEPORT);
 
         if (Input.GetKeyDown(KeyCode.Alpha6))
-            m_rewardDialogController.ShowSingle(RewardType.LIGHTNING);
+            m_rewardToastController.ShowSingle(RewardType.LIGHTNING);
 
         if (Input.GetKeyDown(KeyCode.Alpha7))
-            m_rewardDialogController.ShowSingle(RewardType.FORTUNA);
+            m_rewardToastController.ShowSingle(RewardType.FORTUNA);
 
         if (Input.GetKeyDown(KeyCode.Alpha8))
-            m_rewardDialogController.ShowSingle(RewardType.SUPER_FORTUNA);
+            m_rewardToastController.ShowSingle(RewardType.SUPER_FORTUNA);
 
         if (Input.GetKeyDown(KeyCode.Alpha9))
             AudioManager.instance.Play("StarDrop");
@@ -265,7 +265,7 @@ public class GameController
         m_analysisController     = new AnalysisController();
         m_analysisModel          = new AnalysisModel();
 
-        m_rewardDialogController    = new RewardToastController();
+        m_rewardToastController    = new RewardToastController();
 
         m_wheelOfFortuneController = new WheelOfFortuneController();
         m_wheelOfFortuneModel = new WheelOfFortuneModel();
@@ -335,13 +335,13 @@ public class GameController
 
         m_analysisView.SetAnalysisController(m_analysisController);
 
-        m_rewardDialogController.SetRewardToastView(m_rewardToast);
-        m_analysisController.SetRewardDialogController(m_rewardDialogController);
+        m_rewardToastController.SetRewardToastView(m_rewardToast);
+        m_analysisController.SetRewardToastController(m_rewardToastController);
 
         // WHEEL OF FORTUNE
         m_wheelOfFortuneController.SetWheelOfFortuneView(m_wheelOfFortune);
         m_wheelOfFortuneController.SetWheelOfFortuneModel(m_wheelOfFortuneModel);
-        m_wheelOfFortuneController.SetRewardDialogController(m_rewardDialogController);
+        m_wheelOfFortuneController.SetRewardToastController(m_rewardToastController);
         m_wheelOfFortuneController.SetAdOptionsController(m_adOptionsController);
         m_wheelOfFortuneController.SetDialogController(m_dialogController);
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public interface ISolveUtilListener
 {
-	void OnReceiveSolvabilityResult(bool b);
+	void OnReceiveSolvabilityResult(bool solvable);
 	/// <summary>
 	/// indices is a HashSet, so each index appears at most once.
 	/// </summary>

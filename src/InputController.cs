@@ -18,7 +18,7 @@ public class InputController : MonoBehaviour
     private static TouchComponent   m_touchableCache       = null;
     private static int              m_touchableIDCache      = 0;
     private static HashSet<int>     m_touchableHashes       = new HashSet<int> ();
-    private static Dictionary<int, TouchComponent> m_tokenDictionary = new Dictionary<int, TouchComponent> ();
+    private static Dictionary<int, TouchComponent> m_touchableDictionary = new Dictionary<int, TouchComponent> ();
 
     private static int              m_hitResultLength       = 0;
     private static RaycastHit2D[]   m_hitResults            = null;
@@ -132,7 +132,7 @@ public class InputController : MonoBehaviour
         if(!m_touchableHashes.Contains(m_touchableIDCache))
         {
             m_touchableHashes.Add(m_touchableIDCache);
-            m_tokenDictionary.Add(m_touchableIDCache, touchable);
+            m_touchableDictionary.Add(m_touchableIDCache, touchable);
         }
     }
 
@@ -153,7 +153,7 @@ public class InputController : MonoBehaviour
         if(m_touchableHashes.Contains(instanceID))
         {
             TouchComponent outTouchable = null;
-            m_tokenDictionary.TryGetValue(instanceID, out outTouchable);
+            m_touchableDictionary.TryGetValue(instanceID, out outTouchable);
             return outTouchable;
         }
         else

@@ -48,9 +48,9 @@ public class LevelGenerationToken
     public List<LevelGenerationToken> neighbourhoodSmall { get; set; }
     public List<LevelGenerationToken> neighbourhoodBig { get; set; }
 
-    public void SetTokenState(TokenState tokenType)
+    public void SetTokenState(TokenState state)
     {
-        m_state = tokenType;
+        m_state = state;
     }
 
     /// <summary>

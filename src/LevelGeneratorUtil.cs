@@ -34,8 +34,8 @@ public class LevelGeneratorUtil
     private int m_rows;
     private int m_desiredFlippableCount;
     private int m_requiredSteps;
-    private int m_maxAgglomerationCenterTokens = 0;
-    private int m_removedTokens = 0;
+    private int m_agglomerationCenterCount = 0;
+    private int m_removedTokenCount = 0;
 
     private List<int> m_clickedIndices = new List<int>();
 
@@ -256,9 +256,9 @@ public class LevelGeneratorUtil
         m_chosenTokens.Clear();
         m_agglomerationCenterTokens.Clear();
         m_tokensMarkedForRemoval.Clear();
-        m_maxAgglomerationCenterTokens = 0;
+        m_agglomerationCenterCount = 0;
         m_unremovableTokens.Clear();
-        m_removedTokens = 0;
+        m_removedTokenCount = 0;
 
         // Reset all tokens.
         for (int i = 0; i < m_tokens.Count; ++i)
@@ -292,13 +292,13 @@ public class LevelGeneratorUtil
     {
         // On even sizes the same flag picks one of the two middle cells for both axes, so the
         // start is one of two diagonal centre cells, never the other two.
-        bool startLeft = (RandomNumber.Between(1, 2) % 2) == 0;
+        bool startBottomRight = (RandomNumber.Between(1, 2) % 2) == 0;
         int xTile = 0;
         int yTile = 0;
 
         if ((m_cols % 2) == 0)
         {
-            if (startLeft)
+            if (startBottomRight)
             {
                 xTile = (int)(m_cols / 2);
             }
@@ -314,7 +314,7 @@ public class LevelGeneratorUtil
 
         if ((m_rows % 2) == 0)
         {
-            if (startLeft)
+            if (startBottomRight)
             {
                 yTile = (int)(m_rows / 2);
             }
@@ -329,26 +329,26 @@ public class LevelGeneratorUtil
         }
 
         // Determine the index of the middle token.
-        int middleToken = yTile * m_cols + xTile;
+        int middleIndex = yTile * m_cols + xTile;
 
         // Check that the middle token hasn't been chosen.
-        if (!m_chosenTokens.Contains(m_tokens[middleToken]))
+        if (!m_chosenTokens.Contains(m_tokens[middleIndex]))
         {
             // Nominate & Choose it.
-            m_tokens[middleToken].Nominate();
-            m_tokens[middleToken].Choose();
+            m_tokens[middleIndex].Nominate();
+            m_tokens[middleIndex].Choose();
 
             // Add it to the bunch.
-            m_chosenTokens.Add(m_tokens[middleToken]);
+            m_chosenTokens.Add(m_tokens[middleIndex]);
 
             // Nominate all neighbours of the token (if not nominated yet).
-            for (int i = 0; i < m_tokens[middleToken].neighbourhoodSmall.Count; ++i)
+            for (int i = 0; i < m_tokens[middleIndex].neighbourhoodSmall.Count; ++i)
             {
-                bool hasBeenNominatedJustNow = m_tokens[middleToken].neighbourhoodSmall[i].Nominate();
-                if (hasBeenNominatedJustNow && !m_nominatedTokens.Contains(m_tokens[middleToken].neighbourhoodSmall[i]))
+                bool hasBeenNominatedJustNow = m_tokens[middleIndex].neighbourhoodSmall[i].Nominate();
+                if (hasBeenNominatedJustNow && !m_nominatedTokens.Contains(m_tokens[middleIndex].neighbourhoodSmall[i]))
                 {
                     // Put each neighbour of the middle token into the ready tokens list.
-                    m_nominatedTokens.Add(m_tokens[middleToken].neighbourhoodSmall[i]);
+                    m_nominatedTokens.Add(m_tokens[middleIndex].neighbourhoodSmall[i]);
                 }
             }
         }
@@ -419,11 +419,11 @@ public class LevelGeneratorUtil
             {
                 // This token has to be removed!
                 m_tokensMarkedForRemoval.Add(m_tokens[i]);
-                m_maxAgglomerationCenterTokens++;
+                m_agglomerationCenterCount++;
             }
         }
 
-        if (m_maxAgglomerationCenterTokens == 0 && showDebugLogs)
+        if (m_agglomerationCenterCount == 0 && showDebugLogs)
         {
             Debug.Log("KB: No agglomeration found!");
         }
@@ -451,7 +451,7 @@ public class LevelGeneratorUtil
                 if (cohesiveBondsAfterRemoval == m_chosenTokens.Count)
                 {
                     if (showDebugLogs) Debug.Log("KB: Level is cohesive, removing agglomeration center: " + m_tokensMarkedForRemoval[0]);
-                    m_removedTokens++;
+                    m_removedTokenCount++;
                 }
                 else
                 {
@@ -545,7 +545,7 @@ public class LevelGeneratorUtil
             if (cohesiveBondsAfterRemoval == m_chosenTokens.Count)
             {
                 if (showDebugLogs) Debug.Log("KB: Level is cohesive, removing agglomeration center: " + target);
-                m_removedTokens++;
+                m_removedTokenCount++;
                 return true;
             }
             else
@@ -570,9 +570,9 @@ public class LevelGeneratorUtil
         m_nominatedTokens.Shuffle();
         // Every removed token is replaced by a renominated one so the flippable count returns to
         // the desired amount; if there are too few candidates the layout is rejected.
-        if (m_removedTokens <= m_nominatedTokens.Count)
+        if (m_removedTokenCount <= m_nominatedTokens.Count)
         {
-            for (int i = 0; i < m_removedTokens; ++i)
+            for (int i = 0; i < m_removedTokenCount; ++i)
             {
                 // Reset first so that Nominate and Choose start from a clean token state after it
                 // was blocked.
@@ -598,7 +598,7 @@ public class LevelGeneratorUtil
             }
             m_satisfyingLevelLayoutCreated = false;
         }
-        m_removedTokens = 0;
+        m_removedTokenCount = 0;
     }
 
     private void RenominateTokens()

@@ -9,7 +9,7 @@ public class LightningFlipEffect
     private ILightningEffectListener m_lightningEffectListener;
     private ParticleSystem m_lightningParticles;
     private ParticleSystem m_ambientLightParticles;
-    private ParticleSystem m_dustParticlesParticles;
+    private ParticleSystem m_dustParticles;
     private bool m_animationStarted = false;
     private float m_startTime = 0;
     private bool m_lightningShake = false;
@@ -18,7 +18,7 @@ public class LightningFlipEffect
     {
         m_lightningParticles = lightningParticles;
         m_ambientLightParticles = ambientLightParticles;
-        m_dustParticlesParticles = dustParticles;
+        m_dustParticles = dustParticles;
     }
 
     public void Update()
@@ -62,10 +62,10 @@ public class LightningFlipEffect
             m_ambientLightParticles.Stop();
             m_ambientLightParticles.Play();
         }
-        if(m_dustParticlesParticles != null)
+        if(m_dustParticles != null)
         {
-            m_dustParticlesParticles.Stop();
-            m_dustParticlesParticles.Play();
+            m_dustParticles.Stop();
+            m_dustParticles.Play();
         }
         m_animationStarted = true;
         m_lightningShake = true;

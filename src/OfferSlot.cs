@@ -130,10 +130,10 @@ public class OfferSlot : MonoBehaviour {
         }
     }
 
-    public void SetDiscount(bool discount, int amount) {
+    public void SetDiscount(bool discount, int discountPercent) {
         DiscountDisplay.SetActive(discount);
         if (discount) {
-            m_discountText.text = LocalizationManager.GetTermTranslation(LocalizationKeys.SAVE_UP) + " " + amount + "%";
+            m_discountText.text = LocalizationManager.GetTermTranslation(LocalizationKeys.SAVE_UP) + " " + discountPercent + "%";
         }
     }
 

@@ -154,21 +154,21 @@ public class PlayerData
     /// </summary>
     public static int GetTotalRequiredXPByStarLevel(int starLevel)
     {
-        int mulitplier = 30;
+        int multiplier = 30;
         int result = 0;
 
         if (starLevel < 100)
         {
             for (int i = 1; i <= starLevel; i++)
             {
-                result = result + (i * mulitplier);
+                result = result + (i * multiplier);
             }
         }
         else
         {
             for (int i = 1; i <= 100; i++)
             {
-                result = result + (i * mulitplier);
+                result = result + (i * multiplier);
             }
 
             for (int i = 0; i < starLevel - 100; i++)

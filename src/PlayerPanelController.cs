@@ -54,7 +54,7 @@ public class PlayerPanelController : IPurchaseListener
     {
         // The login log and consent dialog build run once per controller; OnPrivacyTouched depends
         // on m_consentDialog, so Show must have run before privacy is touched.
-        if (!m_analysisInitialized)
+        if (!m_analyticsInitialized)
         {
             // Analytics calls are gated on the stored consent value; a missing key reads as 0, so
             // nothing is logged until the player opts in.
@@ -62,15 +62,15 @@ public class PlayerPanelController : IPurchaseListener
             {
                 // These attributes are also passed to LogLevelStart, so they stay null if
                 // analytics was off at first Show, even if enabled later.
-                m_analysisCustomAttributes = new Dictionary<string, object>();
-                m_analysisCustomAttributes.Add("User Name", DataManager.Instance.PlayerData.userName);
-                m_analysisCustomAttributes.Add("User ID", DataManager.Instance.PlayerData.id);
+                m_analyticsCustomAttributes = new Dictionary<string, object>();
+                m_analyticsCustomAttributes.Add("User Name", DataManager.Instance.PlayerData.userName);
+                m_analyticsCustomAttributes.Add("User ID", DataManager.Instance.PlayerData.id);
 
-                Fabric.Answers.Answers.LogLogin("Automatic Login - Google Play", null, m_analysisCustomAttributes);
+                Fabric.Answers.Answers.LogLogin("Automatic Login - Google Play", null, m_analyticsCustomAttributes);
             }
 
             BuildConsentDialog();
-            m_analysisInitialized = true;
+            m_analyticsInitialized = true;
         }
         // While the panel tutorial is unfinished the model drives the screen step by step instead
         // of showing the normal panel.
@@ -107,8 +107,8 @@ public class PlayerPanelController : IPurchaseListener
         private bool m_analytics;
         private bool m_marketing;
 
-        private Dictionary<string, object> m_analysisCustomAttributes;
-        private bool m_analysisInitialized;
+        private Dictionary<string, object> m_analyticsCustomAttributes;
+        private bool m_analyticsInitialized;
     #endregion
 
     #region Player Panel Events
@@ -376,7 +376,7 @@ public class PlayerPanelController : IPurchaseListener
     public void OnStartClicked(Difficulty difficulty)
     {
         if (PlayerPrefs.GetInt("analytics.toggle") == 1)
-            Fabric.Answers.Answers.LogLevelStart(difficulty.ToString(), m_analysisCustomAttributes);
+            Fabric.Answers.Answers.LogLevelStart(difficulty.ToString(), m_analyticsCustomAttributes);
 
         m_playerPanelModel.SendTutorialEvent(TutorialEvent.DIFFICULTY_STARTED);
         m_gameController.StartPuzzle(false, difficulty);

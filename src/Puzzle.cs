@@ -366,7 +366,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	public void StartDropAnimation() {
 		AudioManager.instance.Play ("LevelStart");
 		// The countdown is set to the token count before any drop starts; each token reports back
-		// through IncreaseTokenDropCount, and the controller is told when it reaches zero.
+		// through DecreaseTokenDropCount, and the controller is told when it reaches zero.
 		m_tokensAwaitingDrop = m_tokens.Count;
 
 		for (int i = 0; i < m_tokensAwaitingDrop; ++i) {
@@ -375,10 +375,9 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	}
 
 	/// <summary>
-	/// Each call marks one token as landed, despite the name. Extra calls past zero never fire the
-	/// callback again.
+	/// Each call marks one token as landed. Extra calls past zero never fire the callback again.
 	/// </summary>
-	public void IncreaseTokenDropCount() {
+	public void DecreaseTokenDropCount() {
 		m_tokensAwaitingDrop--;
 		if (m_tokensAwaitingDrop == 0) {
 			m_puzzleController.OnTokenDropAnimationFinished ();

@@ -821,37 +821,37 @@ public class PuzzleModel : ISolveUtilListener
 
     private void CreateLevelAttributes(Difficulty difficulty)
     {
-        int tilesForCols = 0;
+        int tokenCount = 0;
         switch (difficulty)
         {
             case Difficulty.NOVICE:
-                tilesForCols = RandomNumber.Between(9, 15);
-                m_desiredRequiredSteps = (int)(tilesForCols / 4f);
+                tokenCount = RandomNumber.Between(9, 15);
+                m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.EXPERT:
-                tilesForCols = RandomNumber.Between(16, 20);
-                m_desiredRequiredSteps = (int)(tilesForCols / 4f);
+                tokenCount = RandomNumber.Between(16, 20);
+                m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.MASTER:
-                tilesForCols = RandomNumber.Between(21, 30);
-                m_desiredRequiredSteps = (int)(tilesForCols / 4f);
+                tokenCount = RandomNumber.Between(21, 30);
+                m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.LEGEND:
-                tilesForCols = RandomNumber.Between(31, 40);
+                tokenCount = RandomNumber.Between(31, 40);
                 // The inner assignment to m_desiredRequiredSteps is overwritten right away by the
                 // outer one. The result is random between tiles/4 and tiles/3; for example, 36
                 // tiles gives 9 to 12.
-                m_desiredRequiredSteps = RandomNumber.Between((int)(tilesForCols / 4f), m_desiredRequiredSteps = (int)(tilesForCols / 3f));
+                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), m_desiredRequiredSteps = (int)(tokenCount / 3f));
                 break;
             case Difficulty.DIVINITY:
-                tilesForCols = RandomNumber.Between(41, 64);
+                tokenCount = RandomNumber.Between(41, 64);
                 // Same pattern as LEGEND, with an upper bound of tiles/2.5. For example, 50 tiles
                 // gives 12 to 20.
-                m_desiredRequiredSteps = RandomNumber.Between((int)(tilesForCols / 4f), m_desiredRequiredSteps = (int)(tilesForCols / 2.5f));
+                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), m_desiredRequiredSteps = (int)(tokenCount / 2.5f));
                 break;
         }
 
-        Vector2 boardSize = LevelGeneratorUtil.GenerateLevelSize(tilesForCols, false);
+        Vector2 boardSize = LevelGeneratorUtil.GenerateLevelSize(tokenCount, false);
         m_cols = (int)boardSize.x;
         m_rows = (int)boardSize.y;
         // Flippables are all cells minus half of the cells that are not required steps. For
@@ -943,7 +943,7 @@ public class PuzzleModel : ISolveUtilListener
     public void ComputeTutorial(Transform tokenParentTransform)
     {
         bool isDifferentLevel = false;
-        int tutorialStepForTxt = int.MinValue;
+        int pointerIndex = int.MinValue;
         m_tutorialArrowIndices.Clear();
 
         if (!m_tutorialsLoaded)
@@ -982,23 +982,23 @@ public class PuzzleModel : ISolveUtilListener
                 break;
             case TutorialStep.FREEZE_FIRST_TARGET:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.freezeTargetIndexFirst;
+                pointerIndex = m_tutorialLevelCache.freezeTargetIndexFirst;
                 break;
             case TutorialStep.FREEZE_FIRST_TURN:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.freezeTurnIndexFirst;
+                pointerIndex = m_tutorialLevelCache.freezeTurnIndexFirst;
                 break;
             case TutorialStep.FREEZE_SECOND_TARGET:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.freezeTargetIndexSecond;
+                pointerIndex = m_tutorialLevelCache.freezeTargetIndexSecond;
                 break;
             case TutorialStep.FREEZE_THIRD_TARGET:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.freezeTargetIndexThird;
+                pointerIndex = m_tutorialLevelCache.freezeTargetIndexThird;
                 break;
             case TutorialStep.FREEZE_SECOND_TURN:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.freezeTurnIndexSecond;
+                pointerIndex = m_tutorialLevelCache.freezeTurnIndexSecond;
                 break;
             case TutorialStep.TELEPORT_INITIAL:
                 m_tutorialLevelCache = m_tutorialLevelTeleport;
@@ -1006,15 +1006,15 @@ public class PuzzleModel : ISolveUtilListener
                 break;
             case TutorialStep.TELEPORT_SELECT_ORIGIN:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.teleportOriginIndex;
+                pointerIndex = m_tutorialLevelCache.teleportOriginIndex;
                 break;
             case TutorialStep.TELEPORT_SELECT_TARGET:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.teleportTargetIndex;
+                pointerIndex = m_tutorialLevelCache.teleportTargetIndex;
                 break;
             case TutorialStep.TELEPORT_TURN:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.teleportTurnIndex;
+                pointerIndex = m_tutorialLevelCache.teleportTurnIndex;
                 break;
             case TutorialStep.LIGHTNING_INITIAL:
                 m_tutorialLevelCache = m_tutorialLevelLightning;
@@ -1022,11 +1022,11 @@ public class PuzzleModel : ISolveUtilListener
                 break;
             case TutorialStep.LIGHTNING_TARGET_1:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.lightningTargetIndex1;
+                pointerIndex = m_tutorialLevelCache.lightningTargetIndex1;
                 break;
             case TutorialStep.LIGHTNING_TARGET_2:
                 isDifferentLevel = false;
-                tutorialStepForTxt = m_tutorialLevelCache.lightningTargetIndex2;
+                pointerIndex = m_tutorialLevelCache.lightningTargetIndex2;
                 break;
         }
 
@@ -1064,7 +1064,7 @@ public class PuzzleModel : ISolveUtilListener
         }
         else
         {
-            m_puzzleController.ShowTutorialStep(m_tutorialSteps[m_currentTutorialStepIndex], tutorialStepForTxt);
+            m_puzzleController.ShowTutorialStep(m_tutorialSteps[m_currentTutorialStepIndex], pointerIndex);
         }
     }
 
@@ -1152,10 +1152,10 @@ public class PuzzleModel : ISolveUtilListener
                 result = defaultPresentation || freezeFirstTurn || freezeSecondTurn || teleportTurn;
                 break;
             case TutorialCategory.FREEZE:
-                bool teleportFreezeFirst = (currentStep == TutorialStep.FREEZE_FIRST_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexFirst;
-                bool teleportFreezeSecond = (currentStep == TutorialStep.FREEZE_SECOND_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexSecond;
-                bool teleportFreezeThird = (currentStep == TutorialStep.FREEZE_THIRD_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexThird;
-                result = teleportFreezeFirst || teleportFreezeSecond || teleportFreezeThird;
+                bool freezeFirstTarget = (currentStep == TutorialStep.FREEZE_FIRST_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexFirst;
+                bool freezeSecondTarget = (currentStep == TutorialStep.FREEZE_SECOND_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexSecond;
+                bool freezeThirdTarget = (currentStep == TutorialStep.FREEZE_THIRD_TARGET) && index == m_tutorialLevelCache.freezeTargetIndexThird;
+                result = freezeFirstTarget || freezeSecondTarget || freezeThirdTarget;
                 break;
             case TutorialCategory.TELEPORT:
                 bool teleportOrigin = (currentStep == TutorialStep.TELEPORT_SELECT_ORIGIN) && index == m_tutorialLevelCache.teleportOriginIndex;

@@ -19,13 +19,13 @@ public static class RandomNumber
 
         m_generator.GetBytes(randomNumber);
 
-        double asciiValueOfRandomCharacter = Convert.ToDouble(randomNumber[0]);
+        double randomByteValue = Convert.ToDouble(randomNumber[0]);
 
         // We are using Math.Max, and substracting 0.00000000001, 
         // to ensure the result doesn't equal 1, 
         // which would still be an invalid number 
         // Source: https://msdn.microsoft.com/en-us/library/system.security.cryptography.rngcryptoserviceprovider.rngcryptoserviceprovider(v=vs.110).aspx
-        double multiplier = Math.Max(0, (asciiValueOfRandomCharacter / 255d) - 0.00000000001d);
+        double multiplier = Math.Max(0, (randomByteValue / 255d) - 0.00000000001d);
         int range = maximumValue - minimumValue + 1;
         double randomValueInRange = Math.Floor(multiplier * range);
         return (int)(minimumValue + randomValueInRange);

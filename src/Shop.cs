@@ -229,7 +229,7 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
     public void OnFinishedAligningElements()
     {
         // Starts at 1 because Awake already revealed the first panel.
-        for (int i = 1, numSlots = m_shopPanels.Count; i < numSlots; i++)
+        for (int i = 1, numPanels = m_shopPanels.Count; i < numPanels; i++)
         {
             CanvasGroup canvasGroupCache = null;
 
@@ -352,14 +352,14 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
         // SingleOrDefault throws if two slots share the base amount, and with none the next line
         // dereferences null.
         m_offerSlotCache = list.SingleOrDefault(slot => slot.Amount == baseAmount);
-        float baseIndividialPrice = m_offerSlotCache.Price / m_offerSlotCache.Amount;
+        float baseIndividualPrice = m_offerSlotCache.Price / m_offerSlotCache.Amount;
 
         foreach (OfferSlot slot in list)
         {
             if (slot.Amount != baseAmount)
             {
                 float currentIndividualPrice = slot.Price / slot.Amount;
-                slot.SetDiscount(true, (int)Mathf.Round((1 - currentIndividualPrice / baseIndividialPrice) * 100.0f));
+                slot.SetDiscount(true, (int)Mathf.Round((1 - currentIndividualPrice / baseIndividualPrice) * 100.0f));
             }
         }
     }
@@ -525,10 +525,10 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
             {
                 // Per-unit prices give, for freeze, 750 / 3 = 250 against 2250 / 10 = 225, a 10
                 // percent discount.
-                float baseIndivimualPrice = offers[0][1] / offers[0][0];
+                float baseIndividualPrice = offers[0][1] / offers[0][0];
                 float currentIndividualPrice = offers[i][1] / offers[i][0];
 
-                m_offerSlotCache.SetDiscount(true, (int)Mathf.Round((1 - currentIndividualPrice / baseIndivimualPrice) * 100.0f));
+                m_offerSlotCache.SetDiscount(true, (int)Mathf.Round((1 - currentIndividualPrice / baseIndividualPrice) * 100.0f));
             }
 
 

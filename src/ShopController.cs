@@ -67,33 +67,33 @@ public class ShopController : IPurchaseListener
 	/// </summary>
 	public void OnDetailsTouched(OfferType type)
 	{
-		string empty = string.Empty;
+		string detailsText = string.Empty;
 		switch (type)
 		{
 		case OfferType.COINS:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_COINS);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_COINS);
 			break;
 		case OfferType.FREEZE:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_FREEZE);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_FREEZE);
 			break;
 		case OfferType.TELEPORT:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_TELEPORT);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_TELEPORT);
 			break;
 		case OfferType.LIGHTNING:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_LIGHTNING);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_LIGHTNING);
 			break;
 		case OfferType.FORTUNA:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_FORTUNA);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_FORTUNA);
 			break;
 		case OfferType.SUPER_FORTUNA:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_SUPER_FORTUNA);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_SUPER_FORTUNA);
 			break;
 		default:
-			empty = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_DEFAULT);
+			detailsText = I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_DETAILS_DEFAULT);
 			break;
 		}
 		m_shopView.DisableAllControls();
-		m_dialogController.ShowYesNoDialog(DialogController.DialogType.YES_ONLY, empty, null, string.Empty, m_shopView.EnableAllControls, I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_OKAY_BUTTON));
+		m_dialogController.ShowYesNoDialog(DialogController.DialogType.YES_ONLY, detailsText, null, string.Empty, m_shopView.EnableAllControls, I2.Loc.LocalizationManager.GetTranslation(LocalizationKeys.DIALOG_OKAY_BUTTON));
 	}
 
 	/// <summary>

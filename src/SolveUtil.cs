@@ -215,7 +215,7 @@ public class SolveUtil
         for (int i = 0; i < augmentedRuleSetMatrix.GetLength(1); i++)
         {
             byte[] currentColumn = new byte[augmentedRuleSetMatrix.GetLength(0)];
-            SetNeighbourIndecesInColumn(currentPuzzleState, currentColumn, i, cols, rows);
+            SetNeighbourIndicesInColumn(currentPuzzleState, currentColumn, i, cols, rows);
             for (int j = 0; j < currentColumn.Length; j++)
             {
                 augmentedRuleSetMatrix[j, i] = currentColumn[j];
@@ -234,7 +234,7 @@ public class SolveUtil
      *  - cols, rows: size of the given puzzle
      * Return: Void.
      */
-    private static void SetNeighbourIndecesInColumn(List<TokenState> currentPuzzleState, byte[] currentColumn, int tokenIndex, int cols, int rows)
+    private static void SetNeighbourIndicesInColumn(List<TokenState> currentPuzzleState, byte[] currentColumn, int tokenIndex, int cols, int rows)
     {
         //Index above
         if (tokenIndex - cols >= 0)
@@ -286,7 +286,7 @@ public class SolveUtil
      *  - cols, rows: size of the given puzzle
      * Return: Void.
      */
-    private static void DoForwardSubstitution(byte[,] augementedRuleSetMatrix, int cols, int rows)
+    private static void DoForwardSubstitution(byte[,] augmentedRuleSetMatrix, int cols, int rows)
     {
         bool findingRowToSwap = false;
 
@@ -295,23 +295,23 @@ public class SolveUtil
             // A swap is searched for only when the pivot is 0. If no lower row has a 1 in this
             // column, the column stays pivot-free and later becomes a free variable in
             // FindQuietPatterns.
-            if (augementedRuleSetMatrix[i, i] == 0)
+            if (augmentedRuleSetMatrix[i, i] == 0)
             {
                 findingRowToSwap = true;
             }
 
             if (findingRowToSwap)
             {
-                int rowToSwapWithIndex = FindRowToSwapWith(augementedRuleSetMatrix, i, cols, rows);
+                int rowToSwapWithIndex = FindRowToSwapWith(augmentedRuleSetMatrix, i, cols, rows);
                 if (rowToSwapWithIndex != int.MinValue)
-                    SwapRows(augementedRuleSetMatrix, cols, rows, i, rowToSwapWithIndex);
+                    SwapRows(augmentedRuleSetMatrix, cols, rows, i, rowToSwapWithIndex);
 
-                if (m_showDebug) PrintAugmentedRuleSetMatrix(augementedRuleSetMatrix);
+                if (m_showDebug) PrintAugmentedRuleSetMatrix(augmentedRuleSetMatrix);
             }
 
             // Elimination runs even when no pivot was found. ClearColumn then XORs a zero-pivot
             // row into rows below, which leaves their column-i bit unchanged.
-            ClearColumn(augementedRuleSetMatrix, cols, rows, i, m_baseSolution, true);
+            ClearColumn(augmentedRuleSetMatrix, cols, rows, i, m_baseSolution, true);
 
             findingRowToSwap = false;
         }
@@ -547,12 +547,12 @@ public class SolveUtil
                 Buffer.BlockCopy(augmentedRuleSetMatrix, (cols * rows) * i, result, 0, (cols * rows));
                 if (m_showDebug) Debug.Log("Checking row " + i + " for solution...");
 
-                string test = string.Empty;
+                string rowDebugString = string.Empty;
                 for (int j = 0; j < result.Length; j++)
                 {
-                    test = test + result[j] + " ";
+                    rowDebugString = rowDebugString + result[j] + " ";
                 }
-                if (m_showDebug) Debug.Log(test + " | " + m_baseSolution[i]);
+                if (m_showDebug) Debug.Log(rowDebugString + " | " + m_baseSolution[i]);
 
                 bool allZero = !result.Any(b => b != (Byte)0);
 
@@ -639,7 +639,7 @@ public class SolveUtil
     private static void ComputeQuietPatternCombination(int[] quietPatternsToCombineIndices, List<byte[]> quietPatternsToCombine, List<byte[]> combinations, bool showDebug)
     {
         string debugString = string.Empty;
-        string debugString2 = string.Empty;
+        string patternDebugString = string.Empty;
 
         if (quietPatternsToCombineIndices.Length > 0)
         {
@@ -653,12 +653,12 @@ public class SolveUtil
 
                 for (int i = 0; i < quietPatternsToCombine.Count; i++)
                 {
-                    debugString2 = "Quiet pattern " + i + ": ";
+                    patternDebugString = "Quiet pattern " + i + ": ";
                     for (int j = 0; j < quietPatternsToCombine[i].Length; j++)
                     {
-                        debugString2 += "[" + quietPatternsToCombine[i][j] + "] ";
+                        patternDebugString += "[" + quietPatternsToCombine[i][j] + "] ";
                     }
-                    Debug.Log(debugString2);
+                    Debug.Log(patternDebugString);
                 }
             }
 
@@ -676,12 +676,12 @@ public class SolveUtil
 
                 if (showDebug)
                 {
-                    debugString2 = "Result pattern " + i + ": ";
+                    patternDebugString = "Result pattern " + i + ": ";
                     for (int j = 0; j < combination.Length; j++)
                     {
-                        debugString2 += "[" + combination[j] + "] ";
+                        patternDebugString += "[" + combination[j] + "] ";
                     }
-                    Debug.Log(debugString2);
+                    Debug.Log(patternDebugString);
                 }
             }
 
@@ -736,8 +736,8 @@ public class SolveUtil
     {
         // If m_totalSolutions is empty this stays MaxValue and the index fails. It always holds at
         // least the base solution when this is called.
-        int selectedMinimum = Int32.MaxValue;
-        int solutionsSteps = Int32.MaxValue;
+        int minimumSolutionIndex = Int32.MaxValue;
+        int minimumSteps = Int32.MaxValue;
 
         for (int i = 0; i < m_totalSolutions.Count; i++)
         {
@@ -750,17 +750,17 @@ public class SolveUtil
                 }
             }
 
-            // Ties are added to m_minimumSolutions but still replace selectedMinimum, so the
+            // Ties are added to m_minimumSolutions but still replace minimumSolutionIndex, so the
             // returned solution is the last one found with the minimum press count.
-            if (currentSolutionSteps == solutionsSteps)
+            if (currentSolutionSteps == minimumSteps)
             {
                 m_minimumSolutions.Add(m_totalSolutions[i]);
-                selectedMinimum = i;
+                minimumSolutionIndex = i;
             }
-            else if (currentSolutionSteps < solutionsSteps)
+            else if (currentSolutionSteps < minimumSteps)
             {
-                solutionsSteps = currentSolutionSteps;
-                selectedMinimum = i;
+                minimumSteps = currentSolutionSteps;
+                minimumSolutionIndex = i;
 
                 // m_minimumSolutions is never cleared between calls unless a smaller count is
                 // found. Entries from earlier puzzles can remain when the first count ties.
@@ -769,7 +769,7 @@ public class SolveUtil
             }
         }
 
-        return m_totalSolutions[selectedMinimum];
+        return m_totalSolutions[minimumSolutionIndex];
     }
 
     /**

@@ -48,7 +48,7 @@ public class SpriteManager
 	Sprite m_rewardCoinsSprite;
 	Sprite m_rewardFreezeSprite;
 	Sprite m_rewardTeleportSprite;
-	Sprite m_rewardGlyphSprite;
+	Sprite m_rewardLightningSprite;
 	Sprite m_rewardVoucherSprite;
 	Sprite m_rewardSuperVoucherSprite;
 
@@ -144,9 +144,8 @@ public class SpriteManager
 		m_rewardTeleportSprite = Resources.Load<Sprite>(m_rewardTeleportPath);
 		m_spriteDictionary.Add(SpriteEnum.REWARD_TELEPORT, m_rewardTeleportSprite);
 
-		// This field holds the lightning sprite.
-		m_rewardGlyphSprite = Resources.Load<Sprite>(m_rewardLightningPath);
-		m_spriteDictionary.Add(SpriteEnum.REWARD_LIGHTNING, m_rewardGlyphSprite);
+		m_rewardLightningSprite = Resources.Load<Sprite>(m_rewardLightningPath);
+		m_spriteDictionary.Add(SpriteEnum.REWARD_LIGHTNING, m_rewardLightningSprite);
 
 		// The voucher images back the FORTUNA and SUPER_FORTUNA keys.
 		m_rewardVoucherSprite = Resources.Load<Sprite>(m_rewardVoucherPath);

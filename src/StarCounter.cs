@@ -210,12 +210,12 @@ public class StarCounter : MonoBehaviour
 		TurnCounter.SetActive(showTurnCounter);
 	}
 
-	public void Highlight(bool topLayer, bool higlightStarCounter, bool highlightTurnCounter)
+	public void Highlight(bool topLayer, bool highlightStarCounter, bool highlightTurnCounter)
 	{
 		canvas.sortingLayerName = topLayer ? "Highlight" : "Foreground";
 		canvas.sortingOrder = topLayer ? 2 : 1;
 
-		starCounterHighlightFX.gameObject.SetActive(higlightStarCounter);
+		starCounterHighlightFX.gameObject.SetActive(highlightStarCounter);
 		turnCounterHighlightFX.gameObject.SetActive(highlightTurnCounter);
     }
 

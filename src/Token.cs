@@ -184,31 +184,31 @@ public class Token : TouchComponent, ITokenEffectListener, ILightningEffectListe
 
     }
     
-	public void ShowState(TokenState type)
+	public void ShowState(TokenState newState)
 	{
 		if (!m_initialized)
 		{
 			Initialize();
 		}
     
-		if (type == TokenState.SOLVED)
+		if (newState == TokenState.SOLVED)
 		{
             state = TokenState.SOLVED;
             m_spriteIndex = m_solvedIndex;
             m_image.sprite = m_sprites[m_spriteIndex];
 		}
-        else if (type == TokenState.UNSOLVED)
+        else if (newState == TokenState.UNSOLVED)
         {
             state = TokenState.UNSOLVED;
 			m_spriteIndex = m_unsolvedIndex;
 			m_image.sprite = m_sprites[m_spriteIndex];
         }
-		else if (type == TokenState.BLOCK)
+		else if (newState == TokenState.BLOCK)
 		{
 			state = TokenState.BLOCK;
 			m_image.sprite = m_blockSprite;
 		}
-		else if (type == TokenState.TRANSPARENT)
+		else if (newState == TokenState.TRANSPARENT)
 		{
 			state =  TokenState.TRANSPARENT;
 			m_image.sprite = m_transparentSprite;
@@ -369,7 +369,7 @@ public class Token : TouchComponent, ITokenEffectListener, ILightningEffectListe
 
 	void OnFallCompleteCallback()
 	{
-        m_puzzleView.IncreaseTokenDropCount();
+        m_puzzleView.DecreaseTokenDropCount();
 	}
 
 	void OnScalingCalback(float value)

@@ -13,7 +13,7 @@ public class WheelOfFortuneController
     private CloseAction m_closeAction = null;
     private WheelOfFortune m_wheelOfFortuneView = null;
     private WheelOfFortuneModel m_wheelOfFortuneModel = null;
-    private RewardToastController m_rewardDialogController = null;
+    private RewardToastController m_rewardToastController = null;
     private AdOptionsController m_adOptionsController = null;
     private DialogController m_dialogController = null;
     private string m_dropTableFortuna = null;
@@ -53,9 +53,9 @@ public class WheelOfFortuneController
         m_wheelOfFortuneModel = model;
     }
 
-    public void SetRewardDialogController(RewardToastController controller)
+    public void SetRewardToastController(RewardToastController controller)
     {
-        m_rewardDialogController = controller;
+        m_rewardToastController = controller;
     }
 
     public void SetAdOptionsController(AdOptionsController controller)
@@ -178,7 +178,7 @@ public class WheelOfFortuneController
     public void OnSpinCompleted(RewardType rewardType)
     {
         m_wheelOfFortuneModel.SaveReward(rewardType);
-        m_rewardDialogController.ShowSingle(rewardType);
+        m_rewardToastController.ShowSingle(rewardType);
         m_wheelOfFortuneView.Reset();
     }
 

@@ -11,10 +11,6 @@ public class WheelOfFortuneModel
     private WheelMode m_wheelMode = WheelMode.NORMAL;
     private List<RewardType> m_rewardPool = new List<RewardType>();
     private List<RewardType> m_rewardPoolSuper = new List<RewardType>();
-    /// <summary>
-    /// The weights add up to 100 percent. COINS_100 uses this constant as its payout of 100 coins.
-    /// </summary>
-    private const int REWARD_POOL_SIZE = 100;
     private bool m_tutorialsLoaded = false;
     private List<TutorialStep> m_tutorialSteps = null;
     private int m_currentTutorialStepIndex = 0;
@@ -67,8 +63,7 @@ public class WheelOfFortuneModel
         switch (rewardType)
         {
             case RewardType.COINS_100:
-                // Grants 100 coins, the same number as the pool size.
-                DataManager.Instance.ModifyPlayerDataFunds(REWARD_POOL_SIZE, DataManager.DataType.COINS);
+                DataManager.Instance.ModifyPlayerDataFunds(100, DataManager.DataType.COINS);
                 break;
 
             case RewardType.COINS_200:

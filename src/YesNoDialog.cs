@@ -93,12 +93,12 @@ public class YesNoDialog : MonoBehaviour, IFadeable
     /// <summary>
     /// Stores the action to run and starts the fade-out. OnFadeOutComplete later invokes it.
     /// </summary>
-    void Close(bool positiveAction)
+    void Close(bool positive)
     {
         // Disabled at once, so a second tap during the fade-out cannot switch or repeat the action.
         negativeButton.Disable(true);
         positiveButton.Disable(true);
-        if (positiveAction)
+        if (positive)
         {
             m_closeAction = m_positiveAction;
         }
