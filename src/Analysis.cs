@@ -189,7 +189,7 @@ public class Analysis : MonoBehaviour {
 		gameObject.SetActive(true);
 
 		// Start by showing the data before the update
-		fillingImage.fillAmount = (float)(int)m_xpBarDisplayedCurrentXP / (float)m_requiredCollectedXPToLevelUp;
+		fillingImage.fillAmount = m_xpBarDisplayedCurrentXP / m_requiredCollectedXPToLevelUp;
 		
 		// initialize
 		m_starsRemainingForDrop = m_analysisResult.starsCollected;
@@ -484,7 +484,7 @@ public class Analysis : MonoBehaviour {
 		}
 		
 		m_xpBarDisplayedCurrentXP = m_analysisResult.xp - m_requiredTotalXPPreviousLevel;
-		fillingImage.fillAmount = (float)(int)m_xpBarDisplayedCurrentXP / (float)m_requiredCollectedXPToLevelUp;
+		fillingImage.fillAmount = m_xpBarDisplayedCurrentXP / m_requiredCollectedXPToLevelUp;
 		
 		// easeOutQuad ends exactly at 0; forcing zero keeps a rounding remainder off the final
 		// label.

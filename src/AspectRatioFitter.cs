@@ -4,7 +4,6 @@ public class AspectRatioFitter : MonoBehaviour
 {
 	public static float targetAspectRatioWidth = 16.0f;
 	public static float targetAspectRatioHeight = 9.0f;
-	private float windowAspect;
 
 	void Start()
 	{

@@ -36,13 +36,11 @@ public class CohesionCheckUtil
         // Adding the token before visiting its neighbours stops cycles from recursing forever.
         cohesiveBonds.Add(token);
 
-        LevelGenerationToken nextToken;
         if (token.leftNeighbour != null && token.leftNeighbour.IsFlippable())
         {
             if (bondingSide != BondingSide.LEFT)
             {
-                nextToken = token.leftNeighbour;
-                CheckBond(token, nextToken, cohesiveBonds);
+                CheckBond(token, token.leftNeighbour, cohesiveBonds);
             }
         }
 
@@ -50,8 +48,7 @@ public class CohesionCheckUtil
         {
             if (bondingSide != BondingSide.TOP)
             {
-                nextToken = token.topNeighbour;
-                CheckBond(token, nextToken, cohesiveBonds);
+                CheckBond(token, token.topNeighbour, cohesiveBonds);
             }
         }
 
@@ -59,8 +56,7 @@ public class CohesionCheckUtil
         {
             if (bondingSide != BondingSide.RIGHT)
             {
-                nextToken = token.rightNeighbour;
-                CheckBond(token, nextToken, cohesiveBonds);
+                CheckBond(token, token.rightNeighbour, cohesiveBonds);
             }
         }
 
@@ -68,8 +64,7 @@ public class CohesionCheckUtil
         {
             if (bondingSide != BondingSide.BOTTOM)
             {
-                nextToken = token.bottomNeighbour;
-                CheckBond(token, nextToken, cohesiveBonds);
+                CheckBond(token, token.bottomNeighbour, cohesiveBonds);
             }
         }
     }

@@ -251,8 +251,7 @@ public class DataManager : MonoBehaviour
         try
         {
             var fileContent = File.ReadAllText(path);
-            PlayerData playerData = JsonUtility.FromJson<PlayerData>(fileContent);
-            PlayerData = playerData;
+            PlayerData = JsonUtility.FromJson<PlayerData>(fileContent);
         }
         catch (Exception e)
         {

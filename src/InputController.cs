@@ -112,8 +112,7 @@ public class InputController : MonoBehaviour
             // Camera transform works off camera's near plane
             inputPosition.z = m_mainCamera.nearClipPlane;
 
-            Vector3 rayHit = m_mainCamera.ScreenToWorldPoint(inputPosition);
-            return rayHit;
+            return m_mainCamera.ScreenToWorldPoint(inputPosition);
         }
         else
         {

@@ -300,32 +300,32 @@ public class LevelGeneratorUtil
         {
             if (startBottomRight)
             {
-                xTile = (int)(m_cols / 2);
+                xTile = m_cols / 2;
             }
             else
             {
-                xTile = (int)(m_cols / 2) - 1;
+                xTile = m_cols / 2 - 1;
             }
         }
         else
         {
-            xTile = (int)(m_cols / 2);
+            xTile = m_cols / 2;
         }
 
         if ((m_rows % 2) == 0)
         {
             if (startBottomRight)
             {
-                yTile = (int)(m_rows / 2);
+                yTile = m_rows / 2;
             }
             else
             {
-                yTile = (int)(m_rows / 2) - 1;
+                yTile = m_rows / 2 - 1;
             }
         }
         else
         {
-            yTile = (int)(m_rows / 2);
+            yTile = m_rows / 2;
         }
 
         // Determine the index of the middle token.
@@ -609,7 +609,6 @@ public class LevelGeneratorUtil
         m_tokensCheckedForRenomination.Clear();
         for (int i = 0; i < tokenCount; ++i)
         {
-            bool renomination = false;
             if (!m_tokens[i].IsFlippable())
             {
                 currentToken = m_tokens[i];
@@ -621,10 +620,8 @@ public class LevelGeneratorUtil
                     if (currentToken.GetFlippableNeighbourCount(LevelGenerationToken.Neighbourhood.SMALL) > 0
                         && currentToken.GetFlippableNeighbourCount(LevelGenerationToken.Neighbourhood.BIG) <= CHOSEN_BLOCK_MAX_FLIPPABLES)
                     {
-                        renomination = CheckNeighbourCriteria(currentToken);
-
                         // Fulfil current token assumptions to be eligible enough and add it to the nominated list.
-                        if (renomination)
+                        if (CheckNeighbourCriteria(currentToken))
                         {
                             m_nominatedTokens.Add(currentToken);
                         }

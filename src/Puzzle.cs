@@ -52,7 +52,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	private int m_tokensAwaitingDrop;
 	private ItemType m_itemTypeCache;
 
-	private int m_tutorialStep;
+	private TutorialStep m_tutorialStep;
 	private Canvas m_puzzleUICanvas;
 	private bool m_initialized = false;
 
@@ -280,13 +280,13 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 			itemBar.EnableAllAvailable ();
 		}
 		else {
-			if ((m_tutorialStep >= (int) TutorialStep.FREEZE_INITIAL) && (m_tutorialStep < (int) TutorialStep.TELEPORT_INITIAL)) {
+			if ((m_tutorialStep >= TutorialStep.FREEZE_INITIAL) && (m_tutorialStep < TutorialStep.TELEPORT_INITIAL)) {
 				itemBar.EnableItem(ItemType.FREEZE);
 
-			} else if ((m_tutorialStep >= (int) TutorialStep.TELEPORT_INITIAL) && (m_tutorialStep < (int) TutorialStep.LIGHTNING_INITIAL)) {
+			} else if ((m_tutorialStep >= TutorialStep.TELEPORT_INITIAL) && (m_tutorialStep < TutorialStep.LIGHTNING_INITIAL)) {
 				itemBar.EnableItem(ItemType.TELEPORT);
 
-			} else if(m_tutorialStep >= (int) TutorialStep.LIGHTNING_INITIAL) {
+			} else if(m_tutorialStep >= TutorialStep.LIGHTNING_INITIAL) {
 				itemBar.EnableItem(ItemType.LIGHTNING);
 			}
 		}
@@ -536,7 +536,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	/// reached. This relies on TutorialStep values being ordered by progression.
 	/// </summary>
 	public void PrepareTutorialCategory(TutorialStep tutorialStep, List<int> tutorialArrowIndices) {		
-		m_tutorialStep = (int) tutorialStep;
+		m_tutorialStep = tutorialStep;
 		m_tutorialArrowIndices = tutorialArrowIndices;
 
 		starCounter.Show (false, false);

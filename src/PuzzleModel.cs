@@ -103,8 +103,7 @@ public class PuzzleModel : ISolveUtilListener
 
     public void SendPuzzleResult()
     {
-        int optOn = PlayerPrefs.GetInt("analytics.toggle");
-        if (optOn == 1)
+        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
         {
             Answers.LogLevelEnd(DataManager.Instance.PlayerData.skillRating.ToString(), m_starsCollected);
         }
@@ -769,8 +768,7 @@ public class PuzzleModel : ISolveUtilListener
                         break;
                 }
                 DataManager.Instance.SavePlayerData();
-                int optOn = PlayerPrefs.GetInt("analytics.toggle");
-                if (optOn == 1)
+                if (PlayerPrefs.GetInt("analytics.toggle") == 1)
                 {
                     Answers.LogLevelEnd(m_difficulty.ToString(), m_starsCollected);
                 }
@@ -838,16 +836,14 @@ public class PuzzleModel : ISolveUtilListener
                 break;
             case Difficulty.LEGEND:
                 tokenCount = RandomNumber.Between(31, 40);
-                // The inner assignment to m_desiredRequiredSteps is overwritten right away by the
-                // outer one. The result is random between tiles/4 and tiles/3; for example, 36
-                // tiles gives 9 to 12.
-                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), m_desiredRequiredSteps = (int)(tokenCount / 3f));
+                // Random between tiles/4 and tiles/3; for example, 36 tiles gives 9 to 12.
+                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), (int)(tokenCount / 3f));
                 break;
             case Difficulty.DIVINITY:
                 tokenCount = RandomNumber.Between(41, 64);
                 // Same pattern as LEGEND, with an upper bound of tiles/2.5. For example, 50 tiles
                 // gives 12 to 20.
-                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), m_desiredRequiredSteps = (int)(tokenCount / 2.5f));
+                m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), (int)(tokenCount / 2.5f));
                 break;
         }
 
@@ -1057,8 +1053,7 @@ public class PuzzleModel : ISolveUtilListener
             m_tokenStates.Clear();
             for (int i = 0, n = m_tutorialLevelCache.tokens.Count; i < n; ++i)
             {
-                TokenState state = m_tutorialLevelCache.tokens[i];
-                m_tokenStates.Add(state);
+                m_tokenStates.Add(m_tutorialLevelCache.tokens[i]);
             }
             m_levelBuilder.CreateTutorialPlayfield(m_tutorialSteps[m_currentTutorialStepIndex], tokenParentTransform, m_tutorialLevelCache);
         }

@@ -554,7 +554,7 @@ public class SolveUtil
                 }
                 if (m_showDebug) Debug.Log(rowDebugString + " | " + m_baseSolution[i]);
 
-                bool allZero = !result.Any(b => b != (Byte)0);
+                bool allZero = !result.Any(b => b != 0);
 
                 if (allZero)
                 {

@@ -155,7 +155,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
         FadeInBlackFill();
 
         // Starts the window one screen height above, so it drops into place.
-        m_wheelOfFortuneRectTransform.anchoredPosition = new Vector2(0f, (float)Screen.height);
+        m_wheelOfFortuneRectTransform.anchoredPosition = new Vector2(0f, Screen.height);
 
         iTween.MoveTo(WheelOfFortuneWindow, iTween.Hash(
                                             "y", 0,
