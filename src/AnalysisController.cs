@@ -78,7 +78,7 @@ public class AnalysisController : IPurchaseListener {
 		m_analysisView.DisableRemoveAdsButton();
 		// The view's buttons stay locked until the wheel closes and calls UpdateAndEnable.
 		m_wheelOfFortuneController.Show(m_analysisView.UpdateAndEnable);
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1) {			
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {			
 			Fabric.Answers.Answers.LogContentView("Wheel of Fortune (Analysis)");
 		}
 	}
@@ -87,7 +87,7 @@ public class AnalysisController : IPurchaseListener {
 		m_analysisView.DisableNavigationControls();
 		m_analysisView.DisableRemoveAdsButton();
 		m_shopController.Show(m_analysisView.UpdateAndEnable, OfferType.NONE, true);
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1) {			
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {			
 			Fabric.Answers.Answers.LogContentView("Shop (Analysis)");
 		}
 	}
@@ -111,7 +111,7 @@ public class AnalysisController : IPurchaseListener {
 			m_analysisModel.CollectReward(true);
 		}, m_analysisView.EnableAll);
 
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1) {			
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {			
 			Fabric.Answers.Answers.LogContentView("Double XP");
 		}
 	}
@@ -164,7 +164,7 @@ public class AnalysisController : IPurchaseListener {
 	
 	public void OnFortunaTutorialComplete() {
 		m_analysisView.Show();
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1) {			
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {			
 			Fabric.Answers.Answers.LogCustom("Fortuna tutorial complete");
 		}
 	}

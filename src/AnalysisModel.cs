@@ -89,7 +89,7 @@ public class AnalysisModel : IPuzzleResultListener {
             AnalysisResult.starsCollectedHighscore = m_starsCollectedHighscore;
         }
         else {
-            if (PlayerPrefs.GetInt("analytics.toggle") == 1) {
+            if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {
                 Fabric.Answers.Answers.LogCustom("Player finished replayed puzzle");
             }
             AnalysisResult.replayedPuzzle = true;

@@ -11,9 +11,9 @@ public static class ExtensionClasses
     /// </summary>
     public static bool FullConsentGiven()
     {
-        return PlayerPrefs.GetInt("advertising.toggle") == 1
-            && PlayerPrefs.GetInt("analytics.toggle") == 1
-            && PlayerPrefs.GetInt("marketing.toggle") == 1;
+        return PlayerPrefs.GetInt(GameConstants.PRIVACY_ADVERTISING_TOGGLE) == 1
+            && PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1
+            && PlayerPrefs.GetInt(GameConstants.PRIVACY_MARKETING_TOGGLE) == 1;
     }
 
     /// <summary>

@@ -118,7 +118,7 @@ public class GameController
         {
             // On first launch the consent dialog asks first; ConsentCompleteHandler stores the
             // choices, marks consent as given and calls Initialize again.
-            if (PlayerPrefs.GetInt("consentGiven") == 0)
+            if (PlayerPrefs.GetInt(GameConstants.PRIVACY_CONSENT_GIVEN) == 0)
             {
                 BuildConsentDialog();
                 m_consentDialog.Completed += ConsentCompleteHandler;
@@ -142,7 +142,7 @@ public class GameController
 
         // The platform login id and name are copied only while analytics consent is stored as 1.
         // Otherwise they are cleared to empty strings, so no identity stays in player data.
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
         {
             DataManager.Instance.PlayerData.id          = Social.localUser.id;
             DataManager.Instance.PlayerData.userName    = Social.localUser.userName;
@@ -211,9 +211,9 @@ public class GameController
 
         try
         {
-            m_toggleValues.TryGetValue("advertising.toggle", out advertisement);
-            m_toggleValues.TryGetValue("analytics.toggle", out analytics);
-            m_toggleValues.TryGetValue("marketing.toggle", out marketing);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_ADVERTISING_TOGGLE, out advertisement);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_ANALYTICS_TOGGLE, out analytics);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_MARKETING_TOGGLE, out marketing);
         }
         catch (System.Exception e)
         {
@@ -231,14 +231,14 @@ public class GameController
             Advertising.RevokeDataPrivacyConsent();
         }
 
-        PlayerPrefs.SetInt("advertising.toggle", advertisement == true ? 1 : 0);
-        PlayerPrefs.SetInt("analytics.toggle", analytics == true ? 1 : 0);
-        PlayerPrefs.SetInt("marketing.toggle", marketing == true ? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_ADVERTISING_TOGGLE, advertisement == true ? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE, analytics == true ? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_MARKETING_TOGGLE, marketing == true ? 1 : 0);
 
         // The handler unsubscribes before re-entering Initialize, so a later Completed event
         // cannot run the startup path again.
         m_consentDialog.Completed -= ConsentCompleteHandler;
-        PlayerPrefs.SetInt("consentGiven", 1);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_CONSENT_GIVEN, 1);
 
         Initialize();
     }
@@ -375,24 +375,24 @@ public class GameController
         m_consentDialog.Content = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_CONTENT);
 
         // Customize advertisement toggle
-        m_advertisementToggle = m_consentDialog.FindToggleWithId("advertising.toggle");
+        m_advertisementToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ADVERTISING_TOGGLE);
         m_advertisementToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TITLE);
         m_advertisementToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TOGGLE_ON);
         m_advertisementToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TOGGLE_OFF);
 
         // Customize analytics toggle
-        m_analyticsToggle = m_consentDialog.FindToggleWithId("analytics.toggle");
+        m_analyticsToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ANALYTICS_TOGGLE);
         m_analyticsToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TITLE);
         m_analyticsToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TOGGLE_ON);
         m_analyticsToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TOGGLE_OFF);
 
         // Customize marketing toggle
-        m_marketingToggle = m_consentDialog.FindToggleWithId("marketing.toggle");
+        m_marketingToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_MARKETING_TOGGLE);
         m_marketingToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TITLE);
         m_marketingToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TOGGLE_ON);
         m_marketingToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TOGGLE_OFF);
 
-        m_acceptButton = m_consentDialog.FindButtonWithId("accept.button");
+        m_acceptButton = m_consentDialog.FindButtonWithId(GameConstants.PRIVACY_ACCEPT_BUTTON);
         m_acceptButton.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ACCEPT);
     }
 }

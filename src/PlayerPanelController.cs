@@ -58,7 +58,7 @@ public class PlayerPanelController : IPurchaseListener
         {
             // Analytics calls are gated on the stored consent value; a missing key reads as 0, so
             // nothing is logged until the player opts in.
-            if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+            if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
             {
                 // These attributes are also passed to LogLevelStart, so they stay null if
                 // analytics was off at first Show, even if enabled later.
@@ -123,7 +123,7 @@ public class PlayerPanelController : IPurchaseListener
         m_playerPanelView.DisableAllControls();
         m_shopController.Show(new System.Action(UpdatePlayerPanel), OfferType.NONE, true);
 
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
             Fabric.Answers.Answers.LogContentView("Shop (Player Panel)", null, null, null);
     }
 
@@ -138,9 +138,9 @@ public class PlayerPanelController : IPurchaseListener
         m_playerPanelView.DisableAllControls();
         // Toggles are refreshed from PlayerPrefs each time so the dialog reflects stored consent
         // rather than leftover UI state.
-        m_consentDialog.FindToggleWithId("advertising.toggle").IsOn = PlayerPrefs.GetInt("advertising.toggle") == 1;
-        m_consentDialog.FindToggleWithId("analytics.toggle").IsOn = PlayerPrefs.GetInt("analytics.toggle") == 1;
-        m_consentDialog.FindToggleWithId("marketing.toggle").IsOn = PlayerPrefs.GetInt("marketing.toggle") == 1;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ADVERTISING_TOGGLE).IsOn = PlayerPrefs.GetInt(GameConstants.PRIVACY_ADVERTISING_TOGGLE) == 1;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ANALYTICS_TOGGLE).IsOn = PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_MARKETING_TOGGLE).IsOn = PlayerPrefs.GetInt(GameConstants.PRIVACY_MARKETING_TOGGLE) == 1;
 
         m_consentDialog.Show(true);
         // Handlers are added on every open, and whichever answer comes removes both.
@@ -151,9 +151,9 @@ public class PlayerPanelController : IPurchaseListener
     private void ConsentDismissHandler(EasyMobile.ConsentDialog dialog)
     {
         // Dismissing discards edits by resetting the toggles to the last confirmed values.
-        m_consentDialog.FindToggleWithId("advertising.toggle").IsOn = m_advertising;
-        m_consentDialog.FindToggleWithId("analytics.toggle").IsOn = m_analytics;
-        m_consentDialog.FindToggleWithId("marketing.toggle").IsOn = m_marketing;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ADVERTISING_TOGGLE).IsOn = m_advertising;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ANALYTICS_TOGGLE).IsOn = m_analytics;
+        m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_MARKETING_TOGGLE).IsOn = m_marketing;
 
         m_consentDialog.Dismissed -= ConsentDismissHandler;
         m_consentDialog.Completed -= ConsentCompleteHandler;
@@ -167,9 +167,9 @@ public class PlayerPanelController : IPurchaseListener
         try {
             // TryGetValue sets the out field to false when the id is absent, so a missing toggle
             // counts as declined.
-            m_toggleValues.TryGetValue("advertising.toggle", out m_advertising);
-            m_toggleValues.TryGetValue("analytics.toggle", out m_analytics);
-            m_toggleValues.TryGetValue("marketing.toggle", out m_marketing);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_ADVERTISING_TOGGLE, out m_advertising);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_ANALYTICS_TOGGLE, out m_analytics);
+            m_toggleValues.TryGetValue(GameConstants.PRIVACY_MARKETING_TOGGLE, out m_marketing);
         }
         catch(System.Exception e)
         {
@@ -188,9 +188,9 @@ public class PlayerPanelController : IPurchaseListener
         }
 
         // Stored as 1 or 0 because every analytics gate compares the int to 1.
-        PlayerPrefs.SetInt("advertising.toggle", m_advertising? 1 : 0);
-        PlayerPrefs.SetInt("analytics.toggle", m_analytics ? 1 : 0);
-        PlayerPrefs.SetInt("marketing.toggle", m_marketing ? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_ADVERTISING_TOGGLE, m_advertising? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE, m_analytics ? 1 : 0);
+        PlayerPrefs.SetInt(GameConstants.PRIVACY_MARKETING_TOGGLE, m_marketing ? 1 : 0);
 
         m_consentDialog.Completed -= ConsentCompleteHandler;
         m_consentDialog.Dismissed -= ConsentDismissHandler;
@@ -362,7 +362,7 @@ public class PlayerPanelController : IPurchaseListener
 
     public void OnWheelOfFortuneClicked()
     {
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
             Fabric.Answers.Answers.LogContentView("Wheel of Fortune (Player Panel)", null, null, null);
         m_playerPanelView.DisableAllControls();
         m_wheelOfFortuneController.Show(new WheelOfFortuneController.CloseAction(UpdatePlayerPanel));
@@ -375,7 +375,7 @@ public class PlayerPanelController : IPurchaseListener
 
     public void OnStartClicked(Difficulty difficulty)
     {
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
             Fabric.Answers.Answers.LogLevelStart(difficulty.ToString(), m_analyticsCustomAttributes);
 
         m_playerPanelModel.SendTutorialEvent(TutorialEvent.DIFFICULTY_STARTED);
@@ -414,7 +414,7 @@ public class PlayerPanelController : IPurchaseListener
     {
         m_playerPanelView.FinishTutorial();
 
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
             Fabric.Answers.Answers.LogCustom("Finished Basic Tutorial", null);
     }
 
@@ -441,25 +441,25 @@ public class PlayerPanelController : IPurchaseListener
         m_consentDialog.Content = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_CONTENT);
 
         // Advertising toggle
-        m_advertisementToggle = m_consentDialog.FindToggleWithId("advertising.toggle");
+        m_advertisementToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ADVERTISING_TOGGLE);
         m_advertisementToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TITLE);
         m_advertisementToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TOGGLE_ON);
         m_advertisementToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ADVERTISEMENT_TOGGLE_OFF);
 
         // Analytics toggle
-        m_analyticsToggle = m_consentDialog.FindToggleWithId("analytics.toggle");
+        m_analyticsToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_ANALYTICS_TOGGLE);
         m_analyticsToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TITLE);
         m_analyticsToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TOGGLE_ON);
         m_analyticsToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ANALYTICS_TOGGLE_OFF);
 
         // Marketing toggle
-        m_marketingToggle = m_consentDialog.FindToggleWithId("marketing.toggle");
+        m_marketingToggle = m_consentDialog.FindToggleWithId(GameConstants.PRIVACY_MARKETING_TOGGLE);
         m_marketingToggle.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TITLE);
         m_marketingToggle.OnDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TOGGLE_ON);
         m_marketingToggle.OffDescription = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_MARKETING_TOGGLE_OFF);
 
         // Accept button
-        m_acceptButton = m_consentDialog.FindButtonWithId("accept.button");
+        m_acceptButton = m_consentDialog.FindButtonWithId(GameConstants.PRIVACY_ACCEPT_BUTTON);
         m_acceptButton.Title = LocalizationManager.GetTranslation(LocalizationKeys.CONSENT_DIALOG_ACCEPT);
     }
 

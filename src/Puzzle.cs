@@ -669,7 +669,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 
 		// This step event is logged only when the stored analytics toggle is 1, unlike the
 		// category event above.
-		if(PlayerPrefs.GetInt("analytics.toggle") == 1) {
+		if(PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1) {
 			Fabric.Answers.Answers.LogContentView(tutorialStep.ToString(), null, null);
 		}
 	}

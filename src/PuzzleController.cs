@@ -134,7 +134,7 @@ public class PuzzleController
 	{
 		// Analytics is logged only when the stored toggle is exactly 1; a missing key reads as 0
 		// and logs nothing.
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 		{
 			Answers.LogContentView("Hint");
 		}
@@ -178,7 +178,7 @@ public class PuzzleController
 			Close();
 			m_playerPanelController.Show();
 
-			if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+			if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 			{
 				Answers.LogCustom ("Player left active Puzzle");
 			}
@@ -290,7 +290,7 @@ public class PuzzleController
 		m_puzzleView.DisableAllControls(true);
 		m_levelTransitionManager.StartTransition(TransitionType.GAME_OVER);
 
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 		{
 			Answers.LogContentView ("Game Over");
 		}
@@ -391,7 +391,7 @@ public class PuzzleController
 
 		m_puzzleView.UnfreezeTokens(indices);
 
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 		{
 			// Item analytics are skipped until the tutorial puzzle is completed, so tutorial use
 			// of an item is not counted.
@@ -427,7 +427,7 @@ public class PuzzleController
 		m_puzzleView.DisableAllControls(true);
 		m_puzzleView.ShowTeleport(originIndex, destinationIndex, originTargetState, destinationTargetState);
 
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 		{
 			if(DataManager.Instance.PlayerData.tutorialPuzzleCompleted)
 			{
@@ -442,7 +442,7 @@ public class PuzzleController
 		m_puzzleView.DisableAllControls(true);
 		m_puzzleView.ShowLightningFlip(index);
 
-		if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+		if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
 		{
 			if(DataManager.Instance.PlayerData.tutorialPuzzleCompleted)
 			{

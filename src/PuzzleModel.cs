@@ -103,7 +103,7 @@ public class PuzzleModel : ISolveUtilListener
 
     public void SendPuzzleResult()
     {
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
         {
             Answers.LogLevelEnd(DataManager.Instance.PlayerData.skillRating.ToString(), m_starsCollected);
         }
@@ -768,7 +768,7 @@ public class PuzzleModel : ISolveUtilListener
                         break;
                 }
                 DataManager.Instance.SavePlayerData();
-                if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+                if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
                 {
                     Answers.LogLevelEnd(m_difficulty.ToString(), m_starsCollected);
                 }

@@ -229,7 +229,7 @@ public class WheelOfFortuneController
 
         // The event is sent only when the player has turned analytics on, stored as 1 in the
         // "analytics.toggle" preference.
-        if (PlayerPrefs.GetInt("analytics.toggle") == 1)
+        if (PlayerPrefs.GetInt(GameConstants.PRIVACY_ANALYTICS_TOGGLE) == 1)
         {
             Fabric.Answers.Answers.LogCustom("Wheel of Fortune tutorial complete", null);
         }
