@@ -103,10 +103,10 @@ public class ItemButton : TouchComponent
         for(int i = 0; i < renderCount; i++)
         {
             // The sorting layer names must exist in the project's sorting layers.
-            m_effectsRenderers[i].sortingLayerName = highlight ? "Highlight" : "Foreground";
+            m_effectsRenderers[i].sortingLayerName = highlight ? GameConstants.LAYER_NAME_HIGHLIGHT : GameConstants.LAYER_NAME_FOREGROUND;
             // The canvas layer is set inside the loop, so with an empty renderer list it is not
             // changed at all.
-            canvas.sortingLayerName = highlight ? "Highlight" : "Foreground";
+            canvas.sortingLayerName = highlight ? GameConstants.LAYER_NAME_HIGHLIGHT : GameConstants.LAYER_NAME_FOREGROUND;
         }
 
         if (showPointer)

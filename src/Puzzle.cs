@@ -181,13 +181,13 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 
 		// Until the tutorial puzzle is completed, these canvases sit on the highlight layer so
 		// they stay above the tutorial dimming.
-		AudioButtonCanvas.sortingLayerName = DataManager.Instance.PlayerData.tutorialPuzzleCompleted ? "Foreground" : "Highlight";
+		AudioButtonCanvas.sortingLayerName = DataManager.Instance.PlayerData.tutorialPuzzleCompleted ? GameConstants.LAYER_NAME_FOREGROUND : GameConstants.LAYER_NAME_HIGHLIGHT;
 		musicButton.SetState(!DataManager.Instance.PlayerData.backgroundMusicMuted);
 		soundButton.SetState(!DataManager.Instance.PlayerData.soundsMuted);
 		gameObject.SetActive (true);
 		questBox.SetActive(false);
 
-		m_puzzleUICanvas.sortingLayerName = DataManager.Instance.PlayerData.tutorialPuzzleCompleted ? "Foreground" : "Highlight";
+		m_puzzleUICanvas.sortingLayerName = DataManager.Instance.PlayerData.tutorialPuzzleCompleted ? GameConstants.LAYER_NAME_FOREGROUND : GameConstants.LAYER_NAME_HIGHLIGHT;
 	}
 
 	public void Close() {

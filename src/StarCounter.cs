@@ -212,7 +212,7 @@ public class StarCounter : MonoBehaviour
 
 	public void Highlight(bool topLayer, bool highlightStarCounter, bool highlightTurnCounter)
 	{
-		canvas.sortingLayerName = topLayer ? "Highlight" : "Foreground";
+		canvas.sortingLayerName = topLayer ? GameConstants.LAYER_NAME_HIGHLIGHT : GameConstants.LAYER_NAME_FOREGROUND;
 		canvas.sortingOrder = topLayer ? 2 : 1;
 
 		starCounterHighlightFX.gameObject.SetActive(highlightStarCounter);

@@ -149,14 +149,14 @@ public class Token : TouchComponent, ITokenEffectListener, ILightningEffectListe
     public void Highlight(bool highlight, bool showPointer,  bool showBlink)
     {
 		m_canvas.overrideSorting = true;
-		m_canvas.sortingLayerName = highlight ? "Highlight" : "Foreground";
+		m_canvas.sortingLayerName = highlight ? GameConstants.LAYER_NAME_HIGHLIGHT : GameConstants.LAYER_NAME_FOREGROUND;
 		m_canvas.sortingOrder = highlight ? 2 : 1;
 
         int particleSystemsCount = m_effectsRenderer.Count;
         for (int i = 0; i < particleSystemsCount; i++)
         {
             m_effectsRenderer[i].sortingLayerName = highlight 
-            ? "Highlight" : "Foreground";
+            ? GameConstants.LAYER_NAME_HIGHLIGHT : GameConstants.LAYER_NAME_FOREGROUND;
             // Effect particles draw one order above the token's canvas so they stay visible in
             // either layer.
             m_effectsRenderer[i].sortingOrder = m_canvas.sortingOrder + 1;
