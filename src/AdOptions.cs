@@ -188,7 +188,7 @@ public class AdOptions : TouchComponent, IFadeable {
 		m_startTimeToCheckForStore = Time.time;
 		if (InAppPurchasing.IsInitialized()) {
 			m_checkingForShopAvailability = false;
-			string id = InAppPurchasing.GetIAPProductByName("No Ads").StoreSpecificIds[0].id;
+			string id = InAppPurchasing.GetIAPProductByName(EM_IAPConstants.Product_No_Ads).StoreSpecificIds[0].id;
 			decimal price = InAppPurchasing.StoreController.products.WithStoreSpecificID(id).metadata.localizedPrice;
 			string currencyCode = InAppPurchasing.StoreController.products.WithStoreSpecificID(id).metadata.isoCurrencyCode;
 		}

@@ -35,8 +35,7 @@ public class AdOptionsController : IPurchaseListener {
 	}
 
 	/// <summary>
-	/// Prices here (80 and 150) must match the amounts charged in OnBuyButtonCoinsTouched. Spin
-	/// modes pass int.MinValue as the price, since they show no coin option.
+	/// Spin modes pass int.MinValue as the price, since they show no coin option.
 	/// </summary>
 	public void Show(AdOptionsMode mode, System.Action rewardAction, System.Action closeAction) {
 		m_rewardAction = rewardAction;
@@ -46,11 +45,11 @@ public class AdOptionsController : IPurchaseListener {
 		m_mode = mode;
 		switch (mode) {
 			case AdOptionsMode.HINT: {
-					m_adOptionsView.Show(AdOptions.LayoutMode.AD_AND_GOLD_ONLY, LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_TITLE_HINT), 80);
+					m_adOptionsView.Show(AdOptions.LayoutMode.AD_AND_GOLD_ONLY, LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_TITLE_HINT), ShopConstants.HINT_PRICE);
 				}
 				break;
 			case AdOptionsMode.DOUBLE_XP: {
-					m_adOptionsView.Show(AdOptions.LayoutMode.AD_AND_GOLD_ONLY, LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_TITLE_DOUBLE_XP), 150);
+					m_adOptionsView.Show(AdOptions.LayoutMode.AD_AND_GOLD_ONLY, LocalizationManager.GetTermTranslation(LocalizationKeys.AD_OPTIONS_TITLE_DOUBLE_XP), ShopConstants.DOUBLE_XP_PRICE);
 				}
 				break;
 			case AdOptionsMode.FORTUNA_SPIN: {
@@ -73,10 +72,10 @@ public class AdOptionsController : IPurchaseListener {
 	public void OnBuyButtonCoinsTouched() {
 		m_adOptionsView.DisableControls();
 		if (m_mode == AdOptionsMode.HINT) {
-			PurchaseManager.Instance.PurchaseItemWithCoins(OfferType.HINT, 1, 80f, this);
+			PurchaseManager.Instance.PurchaseItemWithCoins(OfferType.HINT, ShopConstants.SHOP_AMOUNT_DEFAULT, ShopConstants.HINT_PRICE, this);
 		}
 		else if (m_mode == AdOptionsMode.DOUBLE_XP) {
-			PurchaseManager.Instance.PurchaseItemWithCoins(OfferType.DOUBLE_XP, 1, 150f, this);
+			PurchaseManager.Instance.PurchaseItemWithCoins(OfferType.DOUBLE_XP, ShopConstants.SHOP_AMOUNT_DEFAULT, ShopConstants.DOUBLE_XP_PRICE, this);
 		}
 	}
 
@@ -104,7 +103,7 @@ public class AdOptionsController : IPurchaseListener {
 	}
 
 	public void OnBuyNoAdsButtonTouched() {
-		PurchaseManager.Instance.PurchaseItem("No Ads", this);
+		PurchaseManager.Instance.PurchaseItem(EasyMobile.EM_IAPConstants.Product_No_Ads, this);
 	}
 
 	public void OnVisitStoreButtonTouched() {

@@ -93,7 +93,7 @@ public class AnalysisController : IPurchaseListener {
 	}
 
 	public void OnRemoveAdsClicked() {
-		PurchaseManager.Instance.PurchaseItem("No Ads", this);
+		PurchaseManager.Instance.PurchaseItem(EasyMobile.EM_IAPConstants.Product_No_Ads, this);
 	}
 
 	public void OnCollectTouched() {

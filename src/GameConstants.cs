@@ -77,17 +77,15 @@ public struct GameConstants
     {
         switch (difficulty)
         {
-            // Novice and Expert reuse the tutorial reward value, 1000, and Master reuses the XP
-            // cap, 3000.
-            case Difficulty.NOVICE: return TUTORIAL_REWARD_COINS;
+            case Difficulty.NOVICE: return ShopConstants.UNLOCK_NOVICE;
 
-            case Difficulty.EXPERT: return TUTORIAL_REWARD_COINS;
+            case Difficulty.EXPERT: return ShopConstants.UNLOCK_EXPERT;
 
-            case Difficulty.MASTER: return PLAYER_MAX_REQUIRED_XP;
+            case Difficulty.MASTER: return ShopConstants.UNLOCK_MASTER;
 
-            case Difficulty.LEGEND: return 5000;
+            case Difficulty.LEGEND: return ShopConstants.UNLOCK_LEGEND;
 
-            case Difficulty.DIVINITY: return 10000;
+            case Difficulty.DIVINITY: return ShopConstants.UNLOCK_DIVINITY;
 
             default: return int.MaxValue;
         }

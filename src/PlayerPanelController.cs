@@ -229,15 +229,15 @@ public class PlayerPanelController : IPurchaseListener
                 // 1000 for novice and expert, 3000 master, 5000 legend, 10000 divinity.
                 m_dialogController.ShowBuyDialog(
                     OfferType.UNLOCK_NOVICE,
-                    1,
-                    1000f, 
+                    ShopConstants.SHOP_AMOUNT_DEFAULT,
+                    ShopConstants.UNLOCK_NOVICE,
                     new System.Action(m_playerPanelView.EnableAllControls),
                     delegate
                     {
                         PurchaseManager.Instance.PurchaseItemWithCoins(
                             OfferType.UNLOCK_NOVICE, 
-                            1, 
-                            1000f, 
+                            ShopConstants.SHOP_AMOUNT_DEFAULT,
+                            ShopConstants.UNLOCK_NOVICE,
                             this);
                     });
 
@@ -249,15 +249,15 @@ public class PlayerPanelController : IPurchaseListener
 
                 m_dialogController.ShowBuyDialog(
                     OfferType.UNLOCK_EXPERT,
-                    1,
-                    1000f,
+                    ShopConstants.SHOP_AMOUNT_DEFAULT,
+                    ShopConstants.UNLOCK_EXPERT,
                     new System.Action(m_playerPanelView.EnableAllControls),
                     delegate
                     {
                         PurchaseManager.Instance.PurchaseItemWithCoins(
                             OfferType.UNLOCK_EXPERT,
-                            1,
-                            1000f,
+                            ShopConstants.SHOP_AMOUNT_DEFAULT,
+                            ShopConstants.UNLOCK_EXPERT,
                             this);
                     });
 
@@ -266,15 +266,15 @@ public class PlayerPanelController : IPurchaseListener
 
                 m_dialogController.ShowBuyDialog(
                     OfferType.UNLOCK_MASTER,
-                    1,
-                    3000f,
+                    ShopConstants.SHOP_AMOUNT_DEFAULT,
+                    ShopConstants.UNLOCK_MASTER,
                     new System.Action(m_playerPanelView.EnableAllControls),
                     delegate
                     {
                         PurchaseManager.Instance.PurchaseItemWithCoins(
                             OfferType.UNLOCK_MASTER,
-                            1,
-                            3000f,
+                            ShopConstants.SHOP_AMOUNT_DEFAULT,
+                            ShopConstants.UNLOCK_MASTER,
                             this);
                     });
 
@@ -283,15 +283,15 @@ public class PlayerPanelController : IPurchaseListener
 
                 m_dialogController.ShowBuyDialog(
                     OfferType.UNLOCK_LEGEND,
-                    1,
-                    5000f,
+                    ShopConstants.SHOP_AMOUNT_DEFAULT,
+                    ShopConstants.UNLOCK_LEGEND,
                     new System.Action(m_playerPanelView.EnableAllControls),
                     delegate
                     {
                         PurchaseManager.Instance.PurchaseItemWithCoins(
                             OfferType.UNLOCK_LEGEND,
-                            1,
-                            5000f,
+                            ShopConstants.SHOP_AMOUNT_DEFAULT,
+                            ShopConstants.UNLOCK_LEGEND,
                             this);
                     });
 
@@ -300,15 +300,15 @@ public class PlayerPanelController : IPurchaseListener
 
                 m_dialogController.ShowBuyDialog(
                     OfferType.UNLOCK_DIVINITY,
-                    1,
-                    10000f,
+                    ShopConstants.SHOP_AMOUNT_DEFAULT,
+                    ShopConstants.UNLOCK_DIVINITY,
                     new System.Action(m_playerPanelView.EnableAllControls),
                     delegate
                     {
                         PurchaseManager.Instance.PurchaseItemWithCoins(
                             OfferType.UNLOCK_DIVINITY,
-                            1,
-                            10000f,
+                            ShopConstants.SHOP_AMOUNT_DEFAULT,
+                            ShopConstants.UNLOCK_DIVINITY,
                             this);
                     });
 

@@ -292,35 +292,35 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
                         if (m_dependingOffers[i].type == OfferType.COINS)
                         {
                             // An amount without a case keeps the previous slot's price.
-                            if (m_dependingOffers[i].Amount == 1000)
+                            if (m_dependingOffers[i].Amount == ShopConstants.COINS_SMALL_AMOUNT)
                                 localizedPrice = 1.29M;
-                            else if (m_dependingOffers[i].Amount == 2500)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.COINS_NORMAL_AMOUNT)
                                 localizedPrice = 2.99M;
-                            else if (m_dependingOffers[i].Amount == 10000)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.COINS_BIG_AMOUNT)
                                 localizedPrice = 10.99M;
-                            else if (m_dependingOffers[i].Amount == 25000)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.COINS_HUGE_AMOUNT)
                                 localizedPrice = 25.99M;
                         }
                         else if (m_dependingOffers[i].type == OfferType.FORTUNA)
                         {
-                            if (m_dependingOffers[i].Amount == 5)
+                            if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_SMALL_AMOUNT)
                                 localizedPrice = 1.99M;
-                            else if (m_dependingOffers[i].Amount == 10)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_NORMAL_AMOUNT)
                                 localizedPrice = 3.49M;
-                            else if (m_dependingOffers[i].Amount == 50)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_BIG_AMOUNT)
                                 localizedPrice = 16.49M;
-                            else if (m_dependingOffers[i].Amount == 100)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_HUGE_AMOUNT)
                                 localizedPrice = 31.49M;
                         }
                         else if (m_dependingOffers[i].type == OfferType.SUPER_FORTUNA)
                         {
-                            if (m_dependingOffers[i].Amount == 5)
+                            if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_SMALL_AMOUNT)
                                 localizedPrice = 2.59M;
-                            else if (m_dependingOffers[i].Amount == 10)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_NORMAL_AMOUNT)
                                 localizedPrice = 4.69M;
-                            else if (m_dependingOffers[i].Amount == 50)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_BIG_AMOUNT)
                                 localizedPrice = 22.49M;
-                            else if (m_dependingOffers[i].Amount == 100)
+                            else if (m_dependingOffers[i].Amount == ShopConstants.VOUCHER_HUGE_AMOUNT)
                                 localizedPrice = 38.99M;
                         }
 
@@ -338,9 +338,9 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
 
     private void SetDiscountForDependingOffers()
     {
-        SetDiscountForDependingOffer(m_coinOffers, 1000);
-        SetDiscountForDependingOffer(m_fortunaOffers, 5);
-        SetDiscountForDependingOffer(m_superFortunaOffers, 5);
+        SetDiscountForDependingOffer(m_coinOffers, ShopConstants.COINS_SMALL_AMOUNT);
+        SetDiscountForDependingOffer(m_fortunaOffers, ShopConstants.VOUCHER_SMALL_AMOUNT);
+        SetDiscountForDependingOffer(m_superFortunaOffers, ShopConstants.VOUCHER_SMALL_AMOUNT);
     }
 
     /// <summary>
@@ -432,23 +432,23 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
     {
         m_coinPrices = new List<float[]>();
         // Real-money packs have no price here; float.MinValue stands until store prices arrive.
-        CreateOffer(1000, float.MinValue, 2500, float.MinValue, 10000, float.MinValue, 25000, float.MinValue, m_coinPrices);
+        CreateOffer(ShopConstants.COINS_SMALL_AMOUNT, float.MinValue, ShopConstants.COINS_NORMAL_AMOUNT, float.MinValue, ShopConstants.COINS_BIG_AMOUNT, float.MinValue, ShopConstants.COINS_HUGE_AMOUNT, float.MinValue, m_coinPrices);
 
         m_freezePrices = new List<float[]>();
         // Each pair is an amount and its coin price; the first pair is the base for discounts.
-        CreateOffer(3, 750, 10, 2250, 15, 3185, 25, 5000, m_freezePrices);
+        CreateOffer(ShopConstants.ITEM_SMALL_AMOUNT, ShopConstants.FREEZE_SMALL_PRICE, ShopConstants.ITEM_NORMAL_AMOUNT, ShopConstants.FREEZE_NORMAL_PRICE, ShopConstants.ITEM_BIG_AMOUNT, ShopConstants.FREEZE_BIG_PRICE, ShopConstants.ITEM_HUGE_AMOUNT, ShopConstants.FREEZE_HUGE_PRICE, m_freezePrices);
 
         m_teleportPrices = new List<float[]>();
-        CreateOffer(3, 600, 10, 1800, 15, 2550, 25, 4000, m_teleportPrices);
+        CreateOffer(ShopConstants.ITEM_SMALL_AMOUNT, ShopConstants.TELEPORT_SMALL_PRICE, ShopConstants.ITEM_NORMAL_AMOUNT, ShopConstants.TELEPORT_NORMAL_PRICE, ShopConstants.ITEM_BIG_AMOUNT, ShopConstants.TELEPORT_BIG_PRICE, ShopConstants.ITEM_HUGE_AMOUNT, ShopConstants.TELEPORT_HUGE_PRICE, m_teleportPrices);
 
         m_lightningPrices = new List<float[]>();
-        CreateOffer(3, 900, 10, 2700, 15, 3825, 25, 6000, m_lightningPrices);
+        CreateOffer(ShopConstants.ITEM_SMALL_AMOUNT, ShopConstants.LIGHTNING_SMALL_PRICE, ShopConstants.ITEM_NORMAL_AMOUNT, ShopConstants.LIGHTNING_NORMAL_PRICE, ShopConstants.ITEM_BIG_AMOUNT, ShopConstants.LIGHTNING_BIG_PRICE, ShopConstants.ITEM_HUGE_AMOUNT, ShopConstants.LIGHTNING_HUGE_PRICE, m_lightningPrices);
 
         m_fortunaPrices = new List<float[]>();
-        CreateOffer(5, float.MinValue, 10, float.MinValue, 50, float.MinValue, 100, float.MinValue, m_fortunaPrices);
+        CreateOffer(ShopConstants.VOUCHER_SMALL_AMOUNT, float.MinValue, ShopConstants.VOUCHER_NORMAL_AMOUNT, float.MinValue, ShopConstants.VOUCHER_BIG_AMOUNT, float.MinValue, ShopConstants.VOUCHER_HUGE_AMOUNT, float.MinValue, m_fortunaPrices);
 
         m_superFortunaPrices = new List<float[]>();
-        CreateOffer(5, float.MinValue, 10, float.MinValue, 50, float.MinValue, 100, float.MinValue, m_superFortunaPrices);
+        CreateOffer(ShopConstants.VOUCHER_SMALL_AMOUNT, float.MinValue, ShopConstants.VOUCHER_NORMAL_AMOUNT, float.MinValue, ShopConstants.VOUCHER_BIG_AMOUNT, float.MinValue, ShopConstants.VOUCHER_HUGE_AMOUNT, float.MinValue, m_superFortunaPrices);
     }
 
     /// <summary>
@@ -534,65 +534,65 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
 
             if (type == OfferType.COINS)
             {
-                if (amount == 1000)
+                if (amount == ShopConstants.COINS_SMALL_AMOUNT)
                 {
                     // Product names must match the IAP catalog names, because
                     // EnableDependingOffers looks up store ids by them.
-                    m_offerSlotCache.SetProductName("Coins Small");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Coins_Small);
                 }
-                else if (amount == 2500)
+                else if (amount == ShopConstants.COINS_NORMAL_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Coins Normal");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Coins_Normal);
                 }
-                else if (amount == 10000)
+                else if (amount == ShopConstants.COINS_BIG_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Coins Big");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Coins_Big);
                 }
-                else if (amount == 25000)
+                else if (amount == ShopConstants.COINS_HUGE_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Coins Huge");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Coins_Huge);
                 }
 
                 m_coinOffers.Add(m_offerSlotCache);
             }
             else if (type == OfferType.FORTUNA)
             {
-                if (amount == 5)
+                if (amount == ShopConstants.VOUCHER_SMALL_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Fortuna Small");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Fortuna_Small);
                 }
-                else if (amount == 10)
+                else if (amount == ShopConstants.VOUCHER_NORMAL_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Fortuna Normal");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Fortuna_Normal);
                 }
-                else if (amount == 50)
+                else if (amount == ShopConstants.VOUCHER_BIG_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Fortuna Big");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Fortuna_Big);
                 }
-                else if (amount == 100)
+                else if (amount == ShopConstants.VOUCHER_HUGE_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Fortuna Huge");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Fortuna_Huge);
                 }
 
                 m_fortunaOffers.Add(m_offerSlotCache);
             }
             else if (type == OfferType.SUPER_FORTUNA)
             {
-                if (amount == 5)
+                if (amount == ShopConstants.VOUCHER_SMALL_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Super Fortuna Small");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Super_Fortuna_Small);
                 }
-                else if (amount == 10)
+                else if (amount == ShopConstants.VOUCHER_NORMAL_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Super Fortuna Normal");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Super_Fortuna_Normal);
                 }
-                else if (amount == 50)
+                else if (amount == ShopConstants.VOUCHER_BIG_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Super Fortuna Big");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Super_Fortuna_Big);
                 }
-                else if (amount == 100)
+                else if (amount == ShopConstants.VOUCHER_HUGE_AMOUNT)
                 {
-                    m_offerSlotCache.SetProductName("Super Fortuna Huge");
+                    m_offerSlotCache.SetProductName(EM_IAPConstants.Product_Super_Fortuna_Huge);
                 }
 
                 m_superFortunaOffers.Add(m_offerSlotCache);
