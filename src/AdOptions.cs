@@ -46,10 +46,10 @@ public class AdOptions : TouchComponent, IFadeable {
 	private void Update() {
 		// Polls availability again every half second while a check is pending; CheckAdStatus
 		// restarts the timer each call.
-		if (m_checkingForAdsAvailability && Time.time - m_startTimeToCheckAds > 0.5f) {
+		if (m_checkingForAdsAvailability && Time.time - m_startTimeToCheckAds > GameConstants.AD_REFRESH_INTERVAL) {
 			CheckAdStatus();
 		}
-		if (m_checkingForShopAvailability && Time.time - m_startTimeToCheckForStore > 0.5f) {
+		if (m_checkingForShopAvailability && Time.time - m_startTimeToCheckForStore > GameConstants.SHOP_AVAILABILITY_REFRESH_TIME) {
 			CheckShopAvailability();
 		}
 	}
@@ -200,11 +200,11 @@ public class AdOptions : TouchComponent, IFadeable {
 		CanvasGroup.alpha = 0;
 		// iTween calls the named methods by message, so renaming OnFadeCallback or the completion
 		// methods breaks the fade.
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", 0f, "to", 1f, "time", 0.25f, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeInComplete", "easetype", iTween.EaseType.easeOutQuad));
+		iTween.ValueTo(this.gameObject, iTween.Hash("from", 0f, "to", 1f, "time", GameConstants.DIALOG_FADE_IN_OUT_TIME, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeInComplete", "easetype", iTween.EaseType.easeOutQuad));
 	}
 
 	public void FadeOut() {
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 0.25f, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeOutComplete", "easetype", iTween.EaseType.easeOutQuad));
+		iTween.ValueTo(this.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", GameConstants.DIALOG_FADE_IN_OUT_TIME, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeOutComplete", "easetype", iTween.EaseType.easeOutQuad));
 	}
 
 	void OnFadeCallback(float value) {

@@ -110,7 +110,7 @@ public class Analysis : MonoBehaviour {
 	void Update() {
 		// Holds the screen for half a second after the reward animation ends before notifying the
 		// controller; the flag is cleared first so the callback fires once.
-		if (m_analysisComplete && Time.time - m_analysisEndingTime > 0.5f) {
+		if (m_analysisComplete && Time.time - m_analysisEndingTime > GameConstants.ANALYSIS_ENDING_DELAY) {
 			m_analysisComplete = false;
 			m_analysisController.OnAnalysisComplete();
 		}
@@ -281,14 +281,14 @@ public class Analysis : MonoBehaviour {
 			"x", m_wheelButtonDefaultPos.x,
 			"oncompletetarget", gameObject,
 			"easetype", iTween.EaseType.easeOutQuart,
-			"time", 0.75f
+			"time", GameConstants.MENU_BUTTON_SLIDE_IN_TIME
 		));
 
 		iTween.MoveTo(ShopButton.gameObject, iTween.Hash(
 			"x", m_shopButtonDefaultPos.x,
 			"oncompletetarget", gameObject,
 			"easetype", iTween.EaseType.easeOutQuart,
-			"time", 0.75f,
+			"time", GameConstants.MENU_BUTTON_SLIDE_IN_TIME,
 			"delay", 0.25f
 		));
 	}
@@ -349,17 +349,17 @@ public class Analysis : MonoBehaviour {
 		// Every star falls from 1000 above the left star's height, so all three share one start
 		// height.
 		iTween.MoveFrom(m_starCache, iTween.Hash(
-			"y", m_starLeftRectTransform.anchoredPosition.y + 1000,
+			"y", m_starLeftRectTransform.anchoredPosition.y + GameConstants.ANALYSIS_STAR_DROP_HEIGHT,
 			"oncompletetarget", gameObject, 
 			"easetype", iTween.EaseType.easeInQuart,
-			"time", 0.5f
+			"time", GameConstants.ANALYSIS_STAR_DROP_TIME
 		));
 		
 		iTween.ScaleFrom(m_starCache, iTween.Hash(
-			"x", 10f,
-		 	"y", 10f,
+			"x", GameConstants.ANALYSIS_STAR_DROP_SCALE,
+		 	"y", GameConstants.ANALYSIS_STAR_DROP_SCALE,
 			"easetype", iTween.EaseType.easeInQuart,
-			"time", 0.5f
+			"time", GameConstants.ANALYSIS_STAR_DROP_TIME
 		));
 
 		// The fade tween's completion drives the chain: ShowStarExplosion either drops the next
@@ -372,7 +372,7 @@ public class Analysis : MonoBehaviour {
 			"oncompletetarget", gameObject,
 			"oncomplete", m_showStarExplosionName,
 			"easetype", iTween.EaseType.easeInQuart,
-			"time", 0.5f
+			"time", GameConstants.ANALYSIS_STAR_DROP_TIME
 		));
 	}
 

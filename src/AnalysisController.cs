@@ -149,12 +149,12 @@ public class AnalysisController : IPurchaseListener {
 		case TutorialStep.FORTUNA_DUST_EXPLANATION:
 			m_dialogController.ShowTutorialDialog(step, delegate {
 				m_analysisModel.SendTutorialEvent(TutorialEvent.FORTUNA_DUST_EXPLANATION_COMPLETED);
-			}, 0.25f);
+			}, GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
 			break;
 		case TutorialStep.FORTUNA_PROGRESS_EXPLANATION:
 			m_dialogController.ShowTutorialDialog(step, delegate {
 				m_analysisModel.SendTutorialEvent(TutorialEvent.FORTUNA_PROGRESS_EXPLANATION_COMPLETE);
-			}, 0.25f);
+			}, GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
 			break;
 		default:
 			Debug.LogWarning("Tutorialstep: " + step + " could not be found!");

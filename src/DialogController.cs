@@ -60,7 +60,7 @@ public class DialogController {
         m_adOptionsController.Show(type, rewardAction, closeAction);
     }
 
-    public void ShowTutorialDialog(TutorialStep step, Action completeAction, float fadeInTime = 0.25f) {
+    public void ShowTutorialDialog(TutorialStep step, Action completeAction, float fadeInTime = GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME) {
         m_tutorialDialogController.Show(step, completeAction, fadeInTime);
     }
 }

@@ -168,7 +168,7 @@ public struct GameConstants
     public const float DIALOG_FADE_IN_OUT_TIME = 0.25f;
     public const float TUTORIAL_DIALOG_FADE_IN_OUT_TIME = 0.25f;
     public const float ANALYSIS_FADE_IN_OUT_TIME = 1f;
-    public const float QUEST_BOX_MOVE_OUT_TIME = 1f;
+    public const float QUEST_BOX_MOVE_IN_OUT_TIME = 1f;
     public const float QUEST_BOX_FADE_IN_TIME = 1f;
     public const float QUEST_BOX_FADE_OUT_TIME = 0.875f;
 

@@ -68,7 +68,7 @@ public class LevelTransitionManager : MonoBehaviour
             iTween.ValueTo(GameOverText.gameObject, iTween.Hash(
                 "from", 0,
                 "to", 1,
-                "time", 1.25f,
+                "time", GameConstants.TRY_AGAIN_TEXT_FADE_IN_TIME,
                 "onupdate", "OnGameOverFadeCallback",
                 "onupdatetarget", gameObject,
                 "oncomplete", "OnGameOverFadeInComplete",
@@ -89,7 +89,7 @@ public class LevelTransitionManager : MonoBehaviour
         iTween.ValueTo(GameOverText.gameObject, iTween.Hash(
                     "from", 1,
                     "to", 0,
-                    "time", 0.75f,
+                    "time", GameConstants.TRY_AGAIN_TEXT_FADE_OUT_TIME,
                     "onupdate", "OnGameOverFadeCallback",
                     "onupdatetarget", gameObject,
                     "oncomplete", "OnAnimationCompleteCallback",
@@ -163,7 +163,7 @@ public class LevelTransitionManager : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", 0f,
                 "to", 0.75f,
-                "time", 1f,
+                "time", GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                 "onupdate", "BlackFillAlphaCallback",
                 "easetype", iTween.EaseType.easeOutQuad));
     }
@@ -173,7 +173,7 @@ public class LevelTransitionManager : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", 0.75f,
                 "to", 0f,
-                "time", 1f,
+                "time", GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                 "onupdate", "BlackFillAlphaCallback",
                 "easetype", iTween.EaseType.easeOutQuad));
     }

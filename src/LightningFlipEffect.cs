@@ -26,7 +26,7 @@ public class LightningFlipEffect
         if(m_animationStarted)
         {
             // The flag makes the shake and sound happen once per strike.
-            if(Time.time - m_startTime > 0.5f && m_lightningShake == true)
+            if(Time.time - m_startTime > GameConstants.LIGHTNING_STRIKE_DELAY && m_lightningShake == true)
             {
                 m_lightningShake = false;
                 AudioManager.instance.Play("Lightning");
@@ -34,7 +34,7 @@ public class LightningFlipEffect
             }
             // The listener is told once, after which the animation flag stops further checks until
             // Start is called again.
-            if(Time.time - m_startTime > 0.85f)
+            if(Time.time - m_startTime > GameConstants.LIGHTNING_FLIP_TURN_DELAY)
             {
                 m_animationStarted = false;
                 m_lightningEffectListener.OnLightningStrike();

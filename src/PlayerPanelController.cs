@@ -395,14 +395,14 @@ public class PlayerPanelController : IPurchaseListener
             m_dialogController.ShowTutorialDialog(tutorialStep, new System.Action(delegate 
             {
                 m_playerPanelModel.SendTutorialEvent(TutorialEvent.PANEL_TUTORIAL_STEP_COMPLETED);
-            }), 0.25f);
+            }), GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
         }
         else if (tutorialStep == TutorialStep.PANEL_UPGRADE_EXPLANATION)
         {
             m_dialogController.ShowTutorialDialog(tutorialStep, new System.Action(delegate
             {
                 m_playerPanelModel.SendTutorialEvent(TutorialEvent.PANEL_TUTORIAL_CATEGORY_COMPLETED);
-            }), 0.25f);
+            }), GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
         }
         else
         {

@@ -100,7 +100,7 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 	private void Update() {
 		// Flip frames advance on a fixed cadence: a step runs only when more than 0.025 s has
 		// passed since the last one, so the animation speed does not depend on frame rate.
-		if (m_flipAnimation && (Time.time - m_flipAnimationTime > 0.025f)) {
+		if (m_flipAnimation && (Time.time - m_flipAnimationTime > GameConstants.TOKEN_ANIMATION_STEP_TIME)) {
 			m_flipAnimationTime = Time.time;
 
 			// The touched token animates first; only after it reports its final frame does the
@@ -590,8 +590,8 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 
 		questBox.SetActive (true);
 		questBoxRectTransform.anchoredPosition = new Vector2(questBoxRectTransform.anchoredPosition.x, -425);
-		iTween.MoveFrom(questBox, iTween.Hash("y", -500f, "time", 1f, "onupdatetarget", questBox, "easeType", iTween.EaseType.easeOutBack));
-		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", 1f, "onupdate", "FadeQuestBox", "easetype", iTween.EaseType.easeOutQuad));
+		iTween.MoveFrom(questBox, iTween.Hash("y", -500f, "time", GameConstants.QUEST_BOX_MOVE_IN_OUT_TIME, "onupdatetarget", questBox, "easeType", iTween.EaseType.easeOutBack));
+		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", GameConstants.QUEST_BOX_FADE_IN_TIME, "onupdate", "FadeQuestBox", "easetype", iTween.EaseType.easeOutQuad));
 
 		switch(tutorialStep) {
 		case TutorialStep.DEFAULT_TURN:
@@ -685,8 +685,8 @@ public class Puzzle : MonoBehaviour, IPlayerDataFundsListener {
 		starCounter.Highlight (false, false, false);
 		itemBar.DehighlightAll ();
 
-		iTween.MoveTo(questBox, iTween.Hash("y", -700f, "time", 1f, "onupdatetarget", questBox, "easeType", iTween.EaseType.easeInBack));
-		iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", 0.875f, "onupdate", "FadeQuestBox", "easetype", iTween.EaseType.easeInQuad));
+		iTween.MoveTo(questBox, iTween.Hash("y", -700f, "time", GameConstants.QUEST_BOX_MOVE_IN_OUT_TIME, "onupdatetarget", questBox, "easeType", iTween.EaseType.easeInBack));
+		iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", GameConstants.QUEST_BOX_FADE_OUT_TIME, "onupdate", "FadeQuestBox", "easetype", iTween.EaseType.easeInQuad));
 	}
 
 	/// <summary>

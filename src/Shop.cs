@@ -192,7 +192,7 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
 
         m_isInOpeningAnimation = true;
         iTween.MoveTo(ShopWindow, iTween.Hash(  "y",                0,
-                                                "time",             1.0f,
+                                                "time",             GameConstants.SHOP_OPEN_CLOSE_TIME,
                                                 "oncomplete",       "ShopStartAnimationCallback",
                                                 "oncompletetarget", gameObject,
                                                 "easetype",         iTween.EaseType.easeOutBack));
@@ -205,7 +205,7 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
 
         // Slides the window up by the shop's own height to move it off screen before it is hidden.
         iTween.MoveTo(ShopWindow, iTween.Hash(  "y",                m_rectTransform.rect.height,
-                                                "time",             1.0f,
+                                                "time",             GameConstants.SHOP_OPEN_CLOSE_TIME,
                                                 "oncomplete",       "OnShopClosed",
                                                 "oncompletetarget", gameObject,
                                                 "easetype",         iTween.EaseType.easeInBack));
@@ -642,7 +642,7 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
         // Dims the background to 75 percent while the window slides in.
         iTween.ValueTo(gameObject, iTween.Hash(   "from",         0.0f,
                                                   "to",           0.75f,
-                                                  "time",         1.0f,
+                                                  "time",         GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                                                   "onupdate",     "BlackFillAlphaCallback",
                                                   "easetype",     iTween.EaseType.easeOutQuad));
     }
@@ -651,7 +651,7 @@ public class Shop : MonoBehaviour, IFocusable, IPlayerDataFundsListener
     {
         iTween.ValueTo(gameObject, iTween.Hash(   "from",         0.75f,
                                                   "to",           0.0f,
-                                                  "time",         1.0f,
+                                                  "time",         GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                                                   "onupdate",     "BlackFillAlphaCallback",
                                                   "easetype",     iTween.EaseType.easeOutQuad));
     }

@@ -42,7 +42,7 @@ public class TeleportEffect
         {
             // Two seconds after the start, the second sound plays and the sprite swaps once, in
             // the middle of the particle show.
-            if (Time.time - m_startTime > 2f
+            if (Time.time - m_startTime > GameConstants.TELEPORT_ANIMATION_SWAP_DELAY
                 && !m_spriteSwapped)
             {
                 AudioManager.instance.Play("Teleport2");

@@ -100,7 +100,7 @@ public class TutorialDialog : MonoBehaviour
 	public void FadeOut()
 	{
 		// Fade-out always lasts 0.25 s, whatever fade-in time Show was given.
-		iTween.ValueTo(base.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 0.25f, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeOutComplete", "easetype", iTween.EaseType.easeOutQuad));
+		iTween.ValueTo(base.gameObject, iTween.Hash("from", 1f, "to", 0f, "time", GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME, "onupdate", "OnFadeCallback", "oncomplete", "OnFadeOutComplete", "easetype", iTween.EaseType.easeOutQuad));
 	}
 
 	public void PrepareFadeOut()

@@ -112,7 +112,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
 
             // Below 5 units/s the wheel counts as stopped. Waiting for the ease-out to reach
             // exactly zero would take too long.
-            if ((m_braking == true) && (m_currentSpeed <= 5f))
+            if ((m_braking == true) && (m_currentSpeed <= GameConstants.WHEEL_OF_FORTUNE_BRAKING_SPEED_THRESHOLD))
             {
                 m_spinning = false;
                 m_braking = false;
@@ -134,7 +134,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
         {
             // The reward is paid out half a second after the stop, so the win effect is seen
             // first.
-            if ((Time.time - m_rewardTimer) > 0.5f)
+            if ((Time.time - m_rewardTimer) > GameConstants.WHEEL_OF_FORTUNE_REWARD_DELAY)
             {
                 m_waitingForRewardTimer = false;
                 m_wheelOfFortuneController.OnSpinCompleted(m_winningSlot.rewardType);
@@ -159,7 +159,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
 
         iTween.MoveTo(WheelOfFortuneWindow, iTween.Hash(
                                             "y", 0,
-                                            "time", 1f,
+                                            "time", GameConstants.WHEEL_OF_FORTUNE_OPEN_CLOSE_TIME,
                                             "oncomplete", "OnWheelMoveInComplete",
                                             "oncompletetarget", gameObject,
                                             "easetype", iTween.EaseType.easeOutBack));
@@ -198,7 +198,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
 
             iTween.MoveTo(WheelOfFortuneWindow, iTween.Hash(
                                                 "y", m_rectTransform.rect.height,
-                                                "time", 1f,
+                                                "time", GameConstants.WHEEL_OF_FORTUNE_OPEN_CLOSE_TIME,
                                                 "oncomplete", "OnWheelClosed",
                                                 "oncompletetarget", gameObject,
                                                 "easetype", iTween.EaseType.easeInBack));
@@ -431,8 +431,8 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
             // Ramps up to 4000 units/s in 0.5 s. When this tween ends, FixedUpdate starts braking.
             iTween.ValueTo(gameObject, iTween.Hash(
                                        "from", 0,
-                                       "to", 4000f,
-                                       "time", 0.5f,
+                                       "to", GameConstants.WHEEL_OF_FORTUNE_MAX_SPEED,
+                                       "time", GameConstants.WHEEL_OF_FORTUNE_TIME_TO_MAX_SPEED,
                                        "onupdate", "OnSpeedUpdate",
                                        "easetype", iTween.EaseType.easeOutCubic));
 
@@ -469,7 +469,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
             iTween.ValueTo(gameObject, iTween.Hash(
                                        "from", m_currentSpeed,
                                        "to", 0,
-                                       "time", 4f,
+                                       "time", GameConstants.WHEEL_OF_FORTUNE_TIME_TO_STOP,
                                        "onupdate", "OnSpeedUpdate",
                                        "easetype", iTween.EaseType.easeOutQuart));
         }
@@ -527,7 +527,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
         iTween.ValueTo(gameObject, iTween.Hash(
                                    "from", 0f,
                                    "to", 0.75f,
-                                   "time", 1f,
+                                   "time", GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                                    "onupdate", "BlackFillAlphaCallback",
                                    "easetype", iTween.EaseType.easeOutQuad));
     }
@@ -537,7 +537,7 @@ public class WheelOfFortune : TouchComponent, IFocusable, IPlayerDataFundsListen
         iTween.ValueTo(gameObject, iTween.Hash(
                                    "from", 0.75f,
                                    "to", 0f,
-                                   "time", 1f,
+                                   "time", GameConstants.BACKGROUND_BLACK_FILL_FADE_IN_OUT_TIME,
                                    "onupdate", "BlackFillAlphaCallback",
                                    "easetype", iTween.EaseType.easeOutQuad));
     }

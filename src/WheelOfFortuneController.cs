@@ -207,19 +207,19 @@ public class WheelOfFortuneController
         {
             m_dialogController.ShowTutorialDialog(step,
                () => { m_wheelOfFortuneModel.SendTutorialEvent(TutorialEvent.WHEEL_MODES_EXPLANATION_COMPLETED); },
-               0.25f);
+               GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
         }
         else if (step == TutorialStep.WHEEL_EXTRA_EXPLANATION)
         {
             m_dialogController.ShowTutorialDialog(step,
                () => { m_wheelOfFortuneModel.SendTutorialEvent(TutorialEvent.WHEEL_EXTRA_EXPLANATION_COMPLETED); },
-               0.25f);
+               GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
         }
         else if (step == TutorialStep.WHEEL_DROPCHANGE_EXPLANATION)
         {
             m_dialogController.ShowTutorialDialog(step,
                () => { m_wheelOfFortuneModel.SendTutorialEvent(TutorialEvent.WHEEL_DROP_CHANCE_EXPLANATION_COMPLETED); },
-               0.25f);
+               GameConstants.TUTORIAL_DIALOG_FADE_IN_OUT_TIME);
         }
     }
 
