@@ -41,19 +41,19 @@ public struct GameConstants
     public const float TOKEN_ANIMATION_STEP_TIME = 0.025f;
     public const string TOKEN_PREFAB_PATH = "Prefabs/Token";
     /// <summary>
-    /// Token count ranges per difficulty run on without gaps; the legend cap of 64 equals MAX_ROWS
+    /// Token count ranges per difficulty run on without gaps; the divinity cap of 64 equals MAX_ROWS
     /// times MAX_COLS.
     /// </summary>
     public const int LEVEL_MIN_TOKENS_NOVICE = 9;
     public const int LEVEL_MAX_TOKENS_NOVICE = 15;
-    public const int LEVEL_MIN_TOKENS_CASUAL = 16;
-    public const int LEVEL_MAX_TOKENS_CASUAL = 20;
-    public const int LEVEL_MIN_TOKENS_EXPERT = 21;
-    public const int LEVEL_MAX_TOKENS_EXPERT = 30;
-    public const int LEVEL_MIN_TOKENS_MASTER = 31;
-    public const int LEVEL_MAX_TOKENS_MASTER = 40;
-    public const int LEVEL_MIN_TOKENS_LEGEND = 41;
-    public const int LEVEL_MAX_TOKENS_LEGEND = 64;
+    public const int LEVEL_MIN_TOKENS_EXPERT = 16;
+    public const int LEVEL_MAX_TOKENS_EXPERT = 20;
+    public const int LEVEL_MIN_TOKENS_MASTER = 21;
+    public const int LEVEL_MAX_TOKENS_MASTER = 30;
+    public const int LEVEL_MIN_TOKENS_LEGEND = 31;
+    public const int LEVEL_MAX_TOKENS_LEGEND = 40;
+    public const int LEVEL_MIN_TOKENS_DIVINITY = 41;
+    public const int LEVEL_MAX_TOKENS_DIVINITY = 64;
 
     //##############################################################################################################
     //# PLAYER

@@ -45,7 +45,7 @@ public class LevelBuilder : ILevelGeneratorListener
     public void BuildTokenPool(Transform tokenPoolTransform)
     {
         m_tokenPoolTransform = tokenPoolTransform;
-        GameObject TokenPrefab = Resources.Load<GameObject>("Prefabs/Token");
+        GameObject TokenPrefab = Resources.Load<GameObject>(GameConstants.TOKEN_PREFAB_PATH);
         m_tokenPool = new List<Token>();
 
         for (int i = 0; i < MAX_TOKENS; i++)

@@ -67,11 +67,11 @@ public class LevelGeneratorUtil
     {
         Vector2 result = Vector2.zero;
 
-        if (maxTotalTokens > 8)
+        if (maxTotalTokens > GameConstants.MAX_COLS)
         {
             // Pick the minimum number of columns.
             int minCols = (int)((maxTotalTokens / 8f) + 1f);
-            minCols = Mathf.Clamp(minCols, 2, 8);
+            minCols = Mathf.Clamp(minCols, GameConstants.MIN_COLS, GameConstants.MAX_COLS);
 
             // Pick the minimum playfield size.
             int minPlayfieldSize = maxTotalTokens - (2 * minCols);
@@ -115,7 +115,7 @@ public class LevelGeneratorUtil
             {
                 minRows++;
             }
-            minRows = Mathf.Clamp(minRows, 2, maxRows);
+            minRows = Mathf.Clamp(minRows, GameConstants.MIN_ROWS, maxRows);
 
             // Pick the number of rows.
             int rows = RandomNumber.Between(minRows, maxRows);

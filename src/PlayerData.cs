@@ -136,13 +136,13 @@ public class PlayerData
     {
         int result = 0;
 
-        if (starLevel < 100)
+        if (starLevel < GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL)
         {
             result = starLevel * 30;
         }
         else
         {
-            result = 3000;
+            result = GameConstants.PLAYER_MAX_REQUIRED_XP;
         }
 
         return result;
@@ -157,7 +157,7 @@ public class PlayerData
         int multiplier = 30;
         int result = 0;
 
-        if (starLevel < 100)
+        if (starLevel < GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL)
         {
             for (int i = 1; i <= starLevel; i++)
             {
@@ -166,14 +166,14 @@ public class PlayerData
         }
         else
         {
-            for (int i = 1; i <= 100; i++)
+            for (int i = 1; i <= GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL; i++)
             {
                 result = result + (i * multiplier);
             }
 
-            for (int i = 0; i < starLevel - 100; i++)
+            for (int i = 0; i < starLevel - GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL; i++)
             {
-                result = result + 3000;
+                result = result + GameConstants.PLAYER_MAX_REQUIRED_XP;
             }
         }
 
@@ -189,14 +189,14 @@ public class PlayerData
         int resultBeforeHundred = 0;
         // This sums only levels 1 to 99, giving 30*4950 = 148500. Any XP at or above that counts
         // as level 100 or more.
-        for(int i = 1; i < 100; i++)
+        for(int i = 1; i < GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL; i++)
         {
             resultBeforeHundred = resultBeforeHundred + (i * multiplier);
         }
 
         if(xp >= resultBeforeHundred)
         {
-            levelResult = 100 + ((xp - resultBeforeHundred) / 3000);
+            levelResult = GameConstants.PLAYER_XP_INCREASE_CAP_LEVEL + ((xp - resultBeforeHundred) / GameConstants.PLAYER_MAX_REQUIRED_XP);
         }
         else
         {

@@ -61,10 +61,10 @@ public class PlayerPanelModel
         // saved with them so a restart cannot grant them twice.
         if (!DataManager.Instance.PlayerData.tutorialRewardsReceived)
         {
-            DataManager.Instance.ModifyPlayerDataFunds(1000, DataManager.DataType.COINS);
-            DataManager.Instance.ModifyPlayerDataFunds(3, DataManager.DataType.FREEZE);
-            DataManager.Instance.ModifyPlayerDataFunds(3, DataManager.DataType.TELEPORT);
-            DataManager.Instance.ModifyPlayerDataFunds(3, DataManager.DataType.LIGHTNING);
+            DataManager.Instance.ModifyPlayerDataFunds(GameConstants.TUTORIAL_REWARD_COINS, DataManager.DataType.COINS);
+            DataManager.Instance.ModifyPlayerDataFunds(GameConstants.TUTORIAL_REWARD_ITEMS, DataManager.DataType.FREEZE);
+            DataManager.Instance.ModifyPlayerDataFunds(GameConstants.TUTORIAL_REWARD_ITEMS, DataManager.DataType.TELEPORT);
+            DataManager.Instance.ModifyPlayerDataFunds(GameConstants.TUTORIAL_REWARD_ITEMS, DataManager.DataType.LIGHTNING);
             DataManager.Instance.PlayerData.tutorialRewardsReceived = true;
             DataManager.Instance.SavePlayerData();
         }

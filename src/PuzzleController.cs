@@ -496,7 +496,7 @@ public class PuzzleController
 		m_tutorialStep = tutorialStep;
 
 		//activates star counter in all but the first tutorial step (category index 0)
-		m_puzzleView.ActivateStarCounter(!tutorial || (tutorial && tutorialStep > 0));
+		m_puzzleView.ActivateStarCounter(!tutorial || (tutorial && tutorialStep > TutorialStep.DEFAULT_TURN));
 		m_puzzleView.Tutorial = tutorial;
 
 		if(tutorial)

@@ -823,24 +823,24 @@ public class PuzzleModel : ISolveUtilListener
         switch (difficulty)
         {
             case Difficulty.NOVICE:
-                tokenCount = RandomNumber.Between(9, 15);
+                tokenCount = RandomNumber.Between(GameConstants.LEVEL_MIN_TOKENS_NOVICE, GameConstants.LEVEL_MAX_TOKENS_NOVICE);
                 m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.EXPERT:
-                tokenCount = RandomNumber.Between(16, 20);
+                tokenCount = RandomNumber.Between(GameConstants.LEVEL_MIN_TOKENS_EXPERT, GameConstants.LEVEL_MAX_TOKENS_EXPERT);
                 m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.MASTER:
-                tokenCount = RandomNumber.Between(21, 30);
+                tokenCount = RandomNumber.Between(GameConstants.LEVEL_MIN_TOKENS_MASTER, GameConstants.LEVEL_MAX_TOKENS_MASTER);
                 m_desiredRequiredSteps = (int)(tokenCount / 4f);
                 break;
             case Difficulty.LEGEND:
-                tokenCount = RandomNumber.Between(31, 40);
+                tokenCount = RandomNumber.Between(GameConstants.LEVEL_MIN_TOKENS_LEGEND, GameConstants.LEVEL_MAX_TOKENS_LEGEND);
                 // Random between tiles/4 and tiles/3; for example, 36 tiles gives 9 to 12.
                 m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), (int)(tokenCount / 3f));
                 break;
             case Difficulty.DIVINITY:
-                tokenCount = RandomNumber.Between(41, 64);
+                tokenCount = RandomNumber.Between(GameConstants.LEVEL_MIN_TOKENS_DIVINITY, GameConstants.LEVEL_MAX_TOKENS_DIVINITY);
                 // Same pattern as LEGEND, with an upper bound of tiles/2.5. For example, 50 tiles
                 // gives 12 to 20.
                 m_desiredRequiredSteps = RandomNumber.Between((int)(tokenCount / 4f), (int)(tokenCount / 2.5f));
@@ -1093,12 +1093,12 @@ public class PuzzleModel : ISolveUtilListener
 
     private void LoadTutorials()
     {
-        m_tutorialLevelDefaultTurn = Resources.Load<TutorialLevel>("Levels/Tutorial_Default_Turn");
-        m_tutorialLevelStarCounter = Resources.Load<TutorialLevel>("Levels/Tutorial_Star_Counter");
-        m_tutorialLevelTurnCounter = Resources.Load<TutorialLevel>("Levels/Tutorial_Turn_Counter");
-        m_tutorialLevelFreeze = Resources.Load<TutorialLevel>("Levels/Tutorial_Freeze");
-        m_tutorialLevelTeleport = Resources.Load<TutorialLevel>("Levels/Tutorial_Teleport");
-        m_tutorialLevelLightning = Resources.Load<TutorialLevel>("Levels/Tutorial_Lightning");
+        m_tutorialLevelDefaultTurn = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_DEFAULT_TURN);
+        m_tutorialLevelStarCounter = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_STAR_COUNTER);
+        m_tutorialLevelTurnCounter = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_TURN_COUNTER);
+        m_tutorialLevelFreeze = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_FREEZE);
+        m_tutorialLevelTeleport = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_TELEPORT);
+        m_tutorialLevelLightning = Resources.Load<TutorialLevel>(GameConstants.TUTORIAL_LEVEL_PATH_LIGHTNING);
 
         m_tutorialSteps.Clear();
         m_tutorialSteps.Add(TutorialStep.DEFAULT_TURN);

@@ -125,17 +125,17 @@ public class PuzzlePortal : MonoBehaviour
         Frame.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.FRAME_DEFAULT);
         BackgroundImage.color = DefaultBackgroundColor;
         // Tiers: below 125 default, 125 to 374 bronze, 375 to 874 silver, 875 and up gold.
-        if(currentCollectedStars >= 125 && currentCollectedStars < 375)
+        if(currentCollectedStars >= GameConstants.BRONZE_FRAME_TARGET && currentCollectedStars < GameConstants.SILVER_FRAME_TARGET)
         {
             Frame.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.FRAME_BRONZE);
             BackgroundImage.color = BronzeBackgroundColor;
         }
-        else if(currentCollectedStars >= 375 && currentCollectedStars < 875)
+        else if(currentCollectedStars >= GameConstants.SILVER_FRAME_TARGET && currentCollectedStars < GameConstants.GOLD_FRAME_TARGET)
         {
             Frame.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.FRAME_SILVER);
             BackgroundImage.color = SilverBackgroundColor;
         }
-        else if(currentCollectedStars >= 875)
+        else if(currentCollectedStars >= GameConstants.GOLD_FRAME_TARGET)
         {
             Frame.sprite = SpriteManager.GetInstance().GetSprite(SpriteEnum.FRAME_GOLD);
             BackgroundImage.color = GoldBackgroundColor;
