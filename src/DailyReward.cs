@@ -37,7 +37,7 @@ public class DailyReward : MonoBehaviour {
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", 0f,
                 "to", 1f,
-                "time", 0.25f,
+                "time", GameConstants.DIALOG_FADE_IN_OUT_TIME,
                 "onupdate", "OnFadeCallback",
                 "oncomplete", "OnFadeInComplete",
                 "easetype", iTween.EaseType.linear));
@@ -47,7 +47,7 @@ public class DailyReward : MonoBehaviour {
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", 1f,
                 "to", 0f,
-                "time", 0.25f,
+                "time", GameConstants.DIALOG_FADE_IN_OUT_TIME,
                 "onupdate", "OnFadeCallback",
                 "oncomplete", "OnFadeOutComplete",
                 "easetype", iTween.EaseType.linear));

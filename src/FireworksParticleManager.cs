@@ -41,7 +41,7 @@ public class FireworksParticleManager : MonoBehaviour
             m_startTimers[i] = Time.time;
             m_firstBursts[i] = true;
             // Timers, first-burst flags and cycles are filled here and on the M key, but nothing
-            // shown reads them.
+            // reads them.
             m_cyclesLefts[i] = m_bursts[i].cycleCount;
         }
     }
