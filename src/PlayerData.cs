@@ -214,7 +214,7 @@ public class PlayerData
     {
         // Every third star level grants a super fortuna reward. All other levels grant a normal
         // fortuna reward.
-        if(starLevel % 3 == 0)
+        if(starLevel % GameConstants.LEVELS_REQUIRED_FOR_SUPER_FORTUNA == 0)
         {
             return RewardType.SUPER_FORTUNA;
         }
