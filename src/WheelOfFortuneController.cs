@@ -20,27 +20,27 @@ public class WheelOfFortuneController
     private string m_dropTableSuperFortuna = null;
 
     /// <summary>
-    /// The odds text is built once, when the controller is made. The percentages are written here
-    /// as literals and must match the weights in WheelOfFortuneModel.CreateRewardPools.
+    /// The odds text is built once, when the controller is made, from the same chances as the
+    /// pools in WheelOfFortuneModel.CreateRewardPools.
     /// </summary>
     public WheelOfFortuneController()
     {
         m_dropTableFortuna = I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.TITLE_FORTUNA_DROPCHANCE)
-                           + "100 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 60f) + "%\n"
-                           + "200 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 20f) + "%\n"
-                           + "500 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 8f) + "%\n"
-                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_FREEZE_ITEM) + ": " + string.Format("{0:0.00}", 4f) + "%\n"
-                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_TELEPORT_ITEM) + ": " + string.Format("{0:0.00}", 5f) + "%\n"
-                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_LIGHTNING_ITEM) + ": " + string.Format("{0:0.00}", 3f) + "%\n";
+                           + "100 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_100_CHANCE_NORMAL * 100f) + "%\n"
+                           + "200 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_200_CHANCE_NORMAL * 100f) + "%\n"
+                           + "500 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_500_CHANCE_NORMAL * 100f) + "%\n"
+                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_FREEZE_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.FREEZE_CHANCE_NORMAL * 100f) + "%\n"
+                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_TELEPORT_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.TELEPORT_CHANCE_NORMAL * 100f) + "%\n"
+                           + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_LIGHTNING_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.LIGHTNING_CHANCE_NORMAL * 100f) + "%\n";
         
         // Super weights: the three items hold 6.7, 6.7 and 6.6 percent of the pool.
         m_dropTableSuperFortuna = I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.TITLE_SUPER_FORTUNA_DROPCHANCE)
-                                + "100 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 0f) + "%\n"
-                                + "200 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 60f) + "%\n"
-                                + "500 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", 20f) + "%\n"
-                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_FREEZE_ITEM) + ": " + string.Format("{0:0.00}", 6.7f) + "%\n"
-                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_TELEPORT_ITEM) + ": " + string.Format("{0:0.00}", 6.7f) + "%\n"
-                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_LIGHTNING_ITEM) + ": " + string.Format("{0:0.00}", 6.6f) + "%\n";
+                                + "100 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_100_CHANCE_SUPER * 100f) + "%\n"
+                                + "200 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_200_CHANCE_SUPER * 100f) + "%\n"
+                                + "500 " + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.COINS) + ": " + string.Format("{0:0.00}", GameConstants.COINS_500_CHANCE_SUPER * 100f) + "%\n"
+                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_FREEZE_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.FREEZE_CHANCE_SUPER * 100f) + "%\n"
+                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_TELEPORT_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.TELEPORT_CHANCE_SUPER * 100f) + "%\n"
+                                + I2.Loc.LocalizationManager.GetTermTranslation(LocalizationKeys.A_LIGHTNING_ITEM) + ": " + string.Format("{0:0.00}", GameConstants.LIGHTNING_CHANCE_SUPER * 100f) + "%\n";
     }
 
     public void SetWheelOfFortuneView(WheelOfFortune view)

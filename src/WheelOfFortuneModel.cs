@@ -149,21 +149,21 @@ public class WheelOfFortuneModel
         switch (mode)
         {
             case WheelMode.NORMAL:
-                coins100 = 60f;
-                coins200 = 20f;
-                coins500 = 8f;
-                teleport = 5f;
-                freeze = 4f;
-                lightning = 3f;
+                coins100 = GameConstants.COINS_100_CHANCE_NORMAL * 100f;
+                coins200 = GameConstants.COINS_200_CHANCE_NORMAL * 100f;
+                coins500 = GameConstants.COINS_500_CHANCE_NORMAL * 100f;
+                teleport = GameConstants.TELEPORT_CHANCE_NORMAL * 100f;
+                freeze = GameConstants.FREEZE_CHANCE_NORMAL * 100f;
+                lightning = GameConstants.LIGHTNING_CHANCE_NORMAL * 100f;
                 break;
 
             case WheelMode.SUPER:
-                coins100 = 0f;
-                coins200 = 60f;
-                coins500 = 20f;
-                teleport = 6.7f;
-                freeze = 6.7f;
-                lightning = 6.6f;
+                coins100 = GameConstants.COINS_100_CHANCE_SUPER * 100f;
+                coins200 = GameConstants.COINS_200_CHANCE_SUPER * 100f;
+                coins500 = GameConstants.COINS_500_CHANCE_SUPER * 100f;
+                teleport = GameConstants.TELEPORT_CHANCE_SUPER * 100f;
+                freeze = GameConstants.FREEZE_CHANCE_SUPER * 100f;
+                lightning = GameConstants.LIGHTNING_CHANCE_SUPER * 100f;
                 break;
         }
 
